@@ -1,0 +1,12 @@
+namespace UnityEngine.UI.Extensions
+{
+    using UnityEngine;
+    using UnityEngine.Events;
+	
+    /// <summary>
+    /// Subclassed because a generic UnityEvent cannot be serialized or shown in the Inspector.
+    /// </summary>
+    public class HSVSliderEvent : UnityEvent<Color>
+    {
+    }
+}

@@ -1,0 +1,62 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+
+namespace PelbeVik
+{
+    /// <summary>
+    /// Sends one ASCII datagram to the subnet broadcast address every sendInterval seconds while
+    /// running, then a single "STOP" datagram.
+    /// </summary>
+    public class Broadcaster
+    {
+        public event toggleBroadCast onStartBroadCastEvent;
+        public event toggleBroadCast onStopBroadCastEvent;
+        float sendInterval = 2;
+        Socket sock;
+        IPEndPoint iep;
+        byte[] data;
+        bool shallSend = false;
+
+
+        public delegate void toggleBroadCast();
+
+        public Broadcaster(string message,float rate,int port)
+        {
+            sock = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            // Without the Broadcast option, sending to IPAddress.Broadcast throws a
+            // SocketException.
+            sock.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, 1);
+
+            data = Encoding.ASCII.GetBytes(message);
+            iep = new IPEndPoint(IPAddress.Broadcast, port);
+            sendInterval = rate;
+        }
+
+        public IEnumerator startBroadCaster()
+        {
+            // Guards against a second coroutine sending on the same socket in parallel.
+            if (shallSend) yield break;
+            shallSend = true;
+            onStartBroadCastEvent?.Invoke();
+            while (shallSend) {
+                sock.SendTo(data, iep);
+                // The first send happens at once; later sends wait rate seconds, e.g. rate 2 gives
+                // sends at 0, 2, 4 s.
+                yield return new WaitForSeconds(sendInterval);
+            }
+        }
+        public void stopBroadCaster()
+        {
+            if (!shallSend) return;
+            onStopBroadCastEvent?.Invoke();
+            // Clearing the flag ends the send loop after its current wait.
+            shallSend = false;
+            byte[] data = Encoding.ASCII.GetBytes("STOP");
+            sock.SendTo(data, iep);
+        }
+    }
+}
