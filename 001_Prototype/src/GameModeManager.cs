@@ -5,8 +5,8 @@ using UnityEngine.UI;
 using TMPro;
 using UnityEngine.SceneManagement;
 using CI.HttpClient;
-using player_mover;
-using theme_manager;
+using static player_mover;
+using static theme_manager;
 using VoxelBusters.NativePlugins;
 
 public partial class GameModeManager : MonoBehaviour

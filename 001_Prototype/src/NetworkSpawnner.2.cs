@@ -4,7 +4,6 @@ using UnityEngine.UI;
 
 
 
-[System.Serializable]
 public partial class NetworkSpawnner : NetworkBehaviour {
 
     public class SyncListPOW : SyncListStruct<Obstacle> {

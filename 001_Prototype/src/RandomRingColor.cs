@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using theme_manager;
+using static theme_manager;
 
 public partial class RandomRingColor : MonoBehaviour
 {

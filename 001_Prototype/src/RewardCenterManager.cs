@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using VoxelBusters.NativePlugins;
 
-using theme_manager;
+using static theme_manager;
 using TMPro;
 using UnityEngine.UI;
 

@@ -11,4 +11,10 @@ public class ThemeData : ScriptableObject
     public string themeName;
     [SerializeField]
     public Sprite playerSprite;
+    [SerializeField]
+    public Color wallColor;
+    [SerializeField]
+    public Color trailColor;
+    [SerializeField]
+    public Color camboxColor;
 }

@@ -17,6 +17,8 @@ if(!PlayerPrefs.HasKey("current mode")){ PlayerPrefs.SetString("current mode","c
 
 public ThemeData[] themes;
 public ThemeData currentThemeData;
+public GameObject tip_txt;
+public GameObject SplashScreen, SplashScreenRetain, mulMsg, tera, loadingParent;
 void OnEnable()
 {
 PlayerPrefs.SetInt("quick_restart",0);

@@ -13,6 +13,8 @@ namespace PelbeVik
     /// </summary>
     public class Broadcaster
     {
+        /// <summary>Where every Broadcaster sends; a setting, so that runs and tests can use loopback.</summary>
+        public static IPAddress BroadcastAddress = IPAddress.Broadcast;
         public event toggleBroadCast onStartBroadCastEvent;
         public event toggleBroadCast onStopBroadCastEvent;
         float sendInterval = 2;
@@ -32,7 +34,7 @@ namespace PelbeVik
             sock.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, 1);
 
             data = Encoding.ASCII.GetBytes(message);
-            iep = new IPEndPoint(IPAddress.Broadcast, port);
+            iep = new IPEndPoint(BroadcastAddress, port);
             sendInterval = rate;
         }
 

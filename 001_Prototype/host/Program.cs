@@ -1,0 +1,94 @@
+// The start: plays the engine's part for the game. Registers the scenes in build order, loads
+// scene 0 and runs the commands read from standard input, one a line (see README.md).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Net;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace GameHost
+{
+    public static class Program
+    {
+        public static void RegisterScenes()
+        {
+            if (EngineHost.SceneNames.Any()) return;
+            EngineHost.RegisterScene("splash", SplashScene.Setup);
+        }
+
+        /// <summary>Reads the settings that are not the engine's own.</summary>
+        public static void ApplySettings()
+        {
+            string broadcast = Environment.GetEnvironmentVariable("PELBEVIK_BROADCAST");
+            if (!string.IsNullOrEmpty(broadcast)) PelbeVik.Broadcaster.BroadcastAddress = IPAddress.Parse(broadcast);
+        }
+
+        public static int Main(string[] args)
+        {
+            ApplySettings();
+            RegisterScenes();
+            EngineHost.Reset(Application.persistentDataPath);
+            EngineHost.LoadScene(EngineHost.SceneNames.First());
+            string line;
+            while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+            {
+                if (line.Trim() == "quit") break;
+                Execute(line);
+            }
+            PlayerPrefs.Save();
+            return 0;
+        }
+
+        /// <summary>Runs one command line; what it prints goes to Debug's output.</summary>
+        public static void Execute(string line)
+        {
+            string[] parts = line.Trim().Split(' ', 2);
+            string arg = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts[0])
+            {
+                case "": break;
+                case "wait": EngineHost.Run(Seconds(arg)); break;
+                case "hold":
+                    Input.SetTouch(true);
+                    EngineHost.Run(Seconds(arg));
+                    Input.SetTouch(false);
+                    break;
+                case "click": Click(arg); break;
+                case "back": Input.PressBack(); EngineHost.Frame(); break;
+                case "screen": EngineHost.Output(Screen()); break;
+                default: EngineHost.Output("unknown command: " + parts[0]); break;
+            }
+        }
+
+        static float Seconds(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+        static IEnumerable<GameObject> Active() => EngineHost.Objects().Where(g => g.activeInHierarchy);
+
+        static void Click(string name)
+        {
+            Button b = Active().Where(g => g.name == name).Select(g => g.GetComponent<Button>()).FirstOrDefault(x => x != null);
+            if (b == null || !b.interactable) EngineHost.Output("no active button " + name);
+            else b.onClick.Invoke();
+        }
+
+        /// <summary>The scene name, each active non-empty text and each active button.</summary>
+        public static string Screen()
+        {
+            var sb = new StringBuilder();
+            sb.Append("scene: ").Append(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name).Append('\n');
+            foreach (GameObject g in Active())
+            {
+                string text = g.GetComponent<TMP_Text>()?.text ?? g.GetComponent<Text>()?.text ?? g.GetComponent<TextMesh>()?.text;
+                if (!string.IsNullOrEmpty(text)) sb.Append("text ").Append(g.name).Append(": ").Append(text.Replace("\n", " / ")).Append('\n');
+                Button b = g.GetComponent<Button>();
+                if (b != null && b.enabled && b.interactable) sb.Append("button ").Append(g.name).Append('\n');
+            }
+            foreach (string label in GUI.Labels) sb.Append("gui: ").Append(label).Append('\n');
+            return sb.ToString().TrimEnd('\n');
+        }
+    }
+}
