@@ -11,6 +11,9 @@ using VoxelBusters.NativePlugins;
 
 public partial class GameModeManager : MonoBehaviour
 {
+    public GameObject classicModeBackDabba, timeModebackDabba, dash500BbackDabba, streakModeBackDabba;
+    public GameObject classicButton, timeAttackButton, dash500Button, streakModeButton;
+    public GameObject gameModeText, modeUnlockNotify, themeUnlockNotify, timeModeHud;
     /// <summary>
     /// Set in Awake so other scripts can reach it from their Start; if two exist, the one that runs
     /// Awake later wins.
@@ -287,7 +290,7 @@ public partial class GameModeManager : MonoBehaviour
 
     public void setHardcoreMode()
     {
-        if (PlayerPrefs.GetFloat("streak_best") >= 200 || HardcoreModeUnlock)
+        if (PlayerPrefs.GetInt("streak_best") >= 200 || HardcoreModeUnlock)
         {
             PlayerPrefs.SetString("current mode", "hardcore");
             UpdateGameModeText();

@@ -10,6 +10,9 @@ using VoxelBusters.NativePlugins;
 
 public partial class GifManager : MonoBehaviour
 {
+    public GameObject gifParent, NogifParent, camOff, canOn;
+    public GameObject gifScreen, NoGifScreen, GIFBorder, NOGifBorder;
+    public GameObject gifScreenText, progressText, processingMask, processingMaskText;
     public static GifManager _instance;
 
     public bool isProcessing = false;

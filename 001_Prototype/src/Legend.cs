@@ -8,6 +8,8 @@ using Prototype.NetworkLobby;
 
 public partial class Legend : MonoBehaviour
 {
+    public GameObject feedBackButton, mainCamera, tera, pauseMenu, playerFinalRankText;
+    public GameObject jenda, spawnnedJenda, localPlayer;
 
     public static Legend _instance;
 

@@ -5,6 +5,9 @@ using UnityEngine.SceneManagement;
 using TMPro;
 public partial class MUL_Player : NetworkBehaviour
 {
+	[SyncVar(hook = "onTrailColorChanged")]
+	public Color trailColor;
+	public GameObject selftext, selfTrail, selfSprite, selfCam;
 	public static MUL_Player _instance;
 	public enum camtype {main,self};
 

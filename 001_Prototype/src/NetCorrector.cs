@@ -3,6 +3,11 @@ using UnityEngine.Networking;
 
 public partial class NetCorrector : NetworkBehaviour {
 
+    [SyncVar]
+    public Vector3 scale;
+    [SyncVar]
+    public Quaternion rotation;
+
 	/// <summary>
 	/// Applies the synced values once on start, so spawned copies take the scale and rotation the
 	/// server set before spawning.

@@ -21,6 +21,18 @@ public partial class NetworkSpawnner : NetworkBehaviour
     public float ini_max; // maximum size of the object.
 	public float lastSpawnnedIndex; // thanks to this variable some obstacles may be slightly lifted.
     public int currentObsType;
+    public Vector3 spawnPosition;
+
+    /// <summary>
+    /// One laid-out obstacle: its pool type, z rotation, position and scale.
+    /// </summary>
+    public struct Obstacle
+    {
+        public int type;
+        public float rotation;
+        public Vector3 position;
+        public Vector3 scale;
+    }
 
     /// <summary>
     /// Obstacles are shared as entries (type, z rotation, position, scale) in this synced list.

@@ -4,6 +4,10 @@ using UnityEngine.UI;
 
 public partial class RBStickManager : MonoBehaviour
 {
+    public GameObject[] sticks;
+    public List<GameObject> playerList;
+    public Dictionary<GameObject, GameObject> playerStickPair;
+    public Dictionary<GameObject, string> stickPidPair;
     public static RBStickManager _instance;
     public float minPosX;
     public float maxPosX;

@@ -5,6 +5,7 @@ using static theme_manager;
 
 public partial class RandomRingColor : MonoBehaviour
 {
+    public GameObject[] SettingsRings;
     /// <summary>
     /// Holds the seven ring slots; each OnEnable reshuffles it so theme colours land on rings in a
     /// new order.

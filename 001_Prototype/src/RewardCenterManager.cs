@@ -10,6 +10,8 @@ using UnityEngine.UI;
 
 public partial class RewardCenterManager : MonoBehaviour
 {
+    public GameObject rewardCenterHUD, rewardAlertExclaimation, getThemeButton;
+    public GameObject godsMessageParent, unlockedThemeImage, ticketsWinKatta;
 
     /// <summary>
     /// Set in Awake to this component, so other scripts can reach it from their Start onward.

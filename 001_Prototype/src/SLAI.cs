@@ -5,6 +5,8 @@ using TMPro;
 
 public partial class SLAI : MonoBehaviour
 {
+    public Vector3 hitBoundsMin;
+    private Vector3 oldPosition;
     private RaycastHit2D hit;
     private RaycastHit2D sideHit;
     private RaycastHit2D specialFrontHit;

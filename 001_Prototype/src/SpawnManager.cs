@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class SpawnManager : MonoBehaviour
 {
+public GameObject[] circles, cylinders, pistons, fans, triArcs, sprouts, gates, capsules;
 /// <summary>
 /// Set in Awake; the last instance to wake replaces any earlier one.
 /// </summary>

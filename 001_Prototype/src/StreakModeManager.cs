@@ -5,6 +5,8 @@ using TMPro;
 
 public partial class StreakModeManager : MonoBehaviour
 {
+    public GameObject lockedSprite, streakModetext, StreakModeDeathPoint;
+    public Vector3 deathPointTarget;
     public static StreakModeManager _instance;
     public Transform SubHolder;
     public TextMeshProUGUI timerText;
@@ -23,8 +25,8 @@ public partial class StreakModeManager : MonoBehaviour
 
     public void setStreakButtonStuff()
     {
-        // Unlocked by a stored Dash 500 best above 30, or by the unlock flag.
-        if (PlayerPrefs.GetFloat("dash500_best") > 30f || GameModeManager._instance.streakModeunlock)
+        // Unlocked by a stored Dash 500 best of 30 or less, or by the unlock flag.
+        if (PlayerPrefs.GetFloat("dash500_best") <= 30f || GameModeManager._instance.streakModeunlock)
         {
             lockedSprite.SetActive(false);
             streakModetext.SetActive(true);   

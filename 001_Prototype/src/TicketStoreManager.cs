@@ -7,6 +7,7 @@ using TMPro;
 
 public partial class TicketStoreManager : MonoBehaviour
 {
+	public GameObject storeParent, watchAdBox;
 	public static TicketStoreManager _instance;
 	HttpClient HtClient = new HttpClient();
 	public int dummyTimer;

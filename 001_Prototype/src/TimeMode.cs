@@ -10,6 +10,8 @@ using UnityEngine.UI;
 
 public partial class TimeMode : MonoBehaviour
 {
+    public GameObject redFlash, timerCircle, otherTimerCircle, timerText;
+    public GameObject pauseButton, adHUD, reverseParticleSystem, questionMarkSet, timeModeText;
     /// <summary>
     /// Full countdown length; also the denominator for the ring fill and the cap checked by
     /// incrementTimer.

@@ -4,6 +4,7 @@ using UnityEngine.Serialization;
 
 public partial class TriggerNextSprout : MonoBehaviour
 {
+    public GameObject Player, innerZeroOne, trailIn;
     public bool trigger;
     private float dist;
 

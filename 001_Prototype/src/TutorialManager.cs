@@ -10,6 +10,7 @@ using Random = UnityEngine.Random;
 
 public partial class TutorialManager : MonoBehaviour
 {
+    public GameObject Obstacles, tutHUD, inflator, obBase, rewind_dest;
     static public TutorialManager tutorialManager;
 
     public Image circleSlider;

@@ -4,6 +4,7 @@ using UnityEngine;
 
 public partial class WaveMover : MonoBehaviour
 {
+    public GameObject selfBody;
     private bool canMove;
 
     public Transform leftEdge;

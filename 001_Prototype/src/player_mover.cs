@@ -10,6 +10,13 @@ using Random = UnityEngine.Random;
 
 public partial class player_mover : MonoBehaviour
 {
+	public GameObject restart, PauseHud, pause_btn;
+	public GameObject sub, base_point, player, selfSprite, selfTrail;
+	public GameObject streak_text, msg_board, blastParticleSystem, redFlash;
+	public GameObject right, left;
+	public GameObject[] obstacles;
+	public GameObject kattayCollider, auxCamera, obstacle_header;
+	public Vector3 init, init_last, spawnposition, cyl_spawnposition;
 	#region variables
 
 	public static int NumberOfObstacles;

@@ -7,6 +7,9 @@ using EasyMobile;
 
 public partial class start_game : MonoBehaviour {
 
+    public GameObject newTutorial, tapToPlayText, timeModePauseText, movingSine;
+    public GameObject tapButton, inGameHUD, menuHUD, themesHUD;
+
 
     public player_mover pm;
     public static start_game _instance;

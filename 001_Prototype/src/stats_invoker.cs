@@ -5,6 +5,7 @@ using UnityEngine.UI;
 
 public partial class stats_invoker : MonoBehaviour
 {
+    public GameObject StatsHUD;
     /// <summary>
     /// Static handle; if there are several instances, the one whose Awake runs last is kept.
     /// </summary>

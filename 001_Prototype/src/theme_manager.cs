@@ -5,6 +5,10 @@ using UnityEngine.UI;
 
 public partial class theme_manager : MonoBehaviour {
 
+  public GameObject multera, mboard, menuHUD, themesHUD, tapButton;
+  public GameObject[] themeButtons;
+  public GameObject referalScreen;
+
   public TextMesh msg;
 
   public color_manager colmanager;
@@ -320,6 +324,14 @@ public partial class theme_manager : MonoBehaviour {
 
         colmanager.setcolor();
 
+    }
+
+    /// <summary>
+    /// Opens the refer-a-friend screen, where a player with no rewards can earn one.
+    /// </summary>
+    public void showReferalScreen()
+    {
+      referalScreen.SetActive(true);
     }
 
     public void Collapse()

@@ -158,7 +158,6 @@ namespace UnityEngine.Rendering
     public enum GraphicsDeviceType { OpenGLES3 = 11, Null = 4 }
 }
 
-namespace UnityEngine.Serialization { }
 
 namespace UnityEngine.SceneManagement
 {

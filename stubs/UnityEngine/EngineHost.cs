@@ -61,6 +61,9 @@ namespace UnityEngine
             Physics2D.Reset();
             Application.persistentDataPath = dataPath;
             PlayerPrefs.Load();
+            VoxelBusters.NativePlugins.NPBinding.Reset();
+            Networking.NetworkServer.Reset();
+            Networking.NetworkManager.ClientAttempts.Clear();
         }
 
         /// <summary>Loads a scene at once, outside a frame.</summary>

@@ -30,6 +30,9 @@ namespace UnityEngine
     public class EdgeCollider2D : Collider2D { }
     public class Rigidbody2D : Component { }
 
+    /// <summary>A 3D collider: only its enabled flag is used.</summary>
+    public class Collider : Component { public bool enabled = true; }
+
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }

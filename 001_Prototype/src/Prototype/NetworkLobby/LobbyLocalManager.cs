@@ -10,6 +10,7 @@ namespace Prototype.NetworkLobby
 {
     public partial class LobbyLocalManager : MonoBehaviour
     {
+        public GameObject mainCamera, waveKatta, currentWaveKatta;
         public static LobbyLocalManager _instance;
 
         public ThemeData currentThemeData;

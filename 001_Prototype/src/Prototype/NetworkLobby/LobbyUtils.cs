@@ -9,6 +9,8 @@ namespace Prototype.NetworkLobby
 {
 public partial class LobbyUtils : MonoBehaviour
 {
+	public GameObject multera, tapToPlayText, localLobbyPlayerJoinButton;
+	public GameObject lobbySelfnameEditor, hostActivationBox, hostNameIndicator;
 	public LobbyMainMenu lMainMenu;
 	public static LobbyUtils _instance;
 	public LobbyPlayer selfLobbyPlayer;

@@ -10,6 +10,7 @@ namespace Prototype.NetworkLobby
 {
     public partial class NetworkDestroy : MonoBehaviour
     {
+        public GameObject networkHead;
         public static NetworkDestroy _instance;
 
         private void Awake()

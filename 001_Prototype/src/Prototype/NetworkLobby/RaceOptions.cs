@@ -8,6 +8,9 @@ namespace Prototype.NetworkLobby
 {
 public partial class RaceOptions : MonoBehaviour {
 
+	public GameObject backButton, raceLengthSlider, raceLengthName, raceLengthDescription;
+	public GameObject raceOptionsHead, playerPrefab;
+
 	// Use this for initialization
 	void Start () {
         // Replaces any earlier back handler so the button only fades these options out.

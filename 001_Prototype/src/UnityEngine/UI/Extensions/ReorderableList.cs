@@ -17,5 +17,9 @@ namespace UnityEngine.UI.Extensions
         public class ReorderableListHandler : UnityEvent<ReorderableListEventStruct>
         {
         }
+
+        public struct ReorderableListEventStruct
+        {
+        }
     }
 }

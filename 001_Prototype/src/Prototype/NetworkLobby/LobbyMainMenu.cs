@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Prototype.NetworkLobby
+{
+    public class LobbyMainMenu : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace Prototype.NetworkLobby
+{
+    public class LobbyPlayer : NetworkLobbyPlayer
+    {
+    }
+}
