@@ -12,9 +12,9 @@ namespace Tests
             Assert.Equal(GameHost.SplashScene.Tips[1], Game.Find<TMPro.TextMeshPro>().text);
             Game.Run("wait 2.5");
             Assert.Equal("theblues", PlayerPrefs.GetString("current_theme"));
-            Assert.False(Game.Logged("'main'"));
+            Assert.Equal("splash", Game.Scene);
             Game.Run("wait 1");
-            Assert.True(Game.Logged("'main'"));
+            Assert.Equal("main", Game.Scene);
 
             // The stored tip number wraps to 0 after the last tip.
             PlayerPrefs.SetInt("tipnumber", GameHost.SplashScene.Tips.Length - 1);
@@ -31,7 +31,7 @@ namespace Tests
             Game.Run("wait 4");
             Assert.True(EngineHost.QuitRequested);
             Assert.True(Game.Logged("Testing period expired"));
-            Assert.False(Game.Logged("'main'"));
+            Assert.Equal("splash", Game.Scene);
             Assert.False(PlayerPrefs.HasKey("current_theme"));
         }
     }

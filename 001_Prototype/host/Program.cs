@@ -18,6 +18,10 @@ namespace GameHost
         {
             if (EngineHost.SceneNames.Any()) return;
             EngineHost.RegisterScene("splash", SplashScene.Setup);
+            EngineHost.RegisterScene("main", MainScene.Setup);
+            EngineHost.RegisterScene("lobby", LobbyScene.Setup);
+            EngineHost.RegisterScene("mul_main", RaceScene.Setup);
+            EngineHost.RegisterScene("tutorial", TutorialScene.Setup);
         }
 
         /// <summary>Reads the settings that are not the engine's own.</summary>
