@@ -80,4 +80,16 @@ namespace GameHost
         /// <summary>The one "current theme" asset every scene reads and the menus write.</summary>
         public static ThemeData Current => current ??= Make("current theme", All[0].wallColor, All[0].trailColor, All[0].camboxColor);
     }
+
+    /// <summary>The other shared assets: the player's data and the themes the reward center gives.</summary>
+    public static class Assets
+    {
+        static GameData gameData;
+        static ThemeData paddlePop, tron, falcon;
+
+        public static GameData GameData => gameData ??= ScriptableObject.CreateInstance<GameData>();
+        public static ThemeData PaddlePop => paddlePop ??= Themes.Make("paddlepop", new Color(0.90f, 0.20f, 0.50f), new Color(1.00f, 0.60f, 0.80f), new Color(0.25f, 0.05f, 0.15f));
+        public static ThemeData Tron => tron ??= Themes.Make("tron", new Color(0.00f, 0.20f, 0.30f), new Color(0.00f, 1.00f, 1.00f), new Color(0.00f, 0.05f, 0.08f));
+        public static ThemeData Falcon => falcon ??= Themes.Make("falcon", new Color(0.45f, 0.45f, 0.50f), new Color(0.95f, 0.95f, 1.00f), new Color(0.10f, 0.10f, 0.12f));
+    }
 }

@@ -14,9 +14,15 @@ namespace GameHost
 {
     public static class Program
     {
+        /// <summary>Layers of the physics settings: what the player and its kattay collider touch.</summary>
+        public const int PlayerLayer = 8, ObstacleLayer = 9, KattayLayer = 10, KattayDetectorLayer = 11;
+
         public static void RegisterScenes()
         {
             if (EngineHost.SceneNames.Any()) return;
+            Physics2D.IgnoreLayerCollision(PlayerLayer, KattayLayer);
+            Physics2D.IgnoreLayerCollision(KattayDetectorLayer, ObstacleLayer);
+            Physics2D.IgnoreLayerCollision(KattayDetectorLayer, 0);
             EngineHost.RegisterScene("splash", SplashScene.Setup);
             EngineHost.RegisterScene("main", MainScene.Setup);
             EngineHost.RegisterScene("lobby", LobbyScene.Setup);
@@ -63,20 +69,26 @@ namespace GameHost
                     break;
                 case "click": Click(arg); break;
                 case "back": Input.PressBack(); EngineHost.Frame(); break;
-                case "screen": EngineHost.Output(Screen()); break;
-                default: EngineHost.Output("unknown command: " + parts[0]); break;
+                case "screen": EngineHost.Output?.Invoke(Screen()); break;
+                default: Debug.Log("unknown command: " + parts[0]); break;
             }
         }
 
         static float Seconds(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-        static IEnumerable<GameObject> Active() => EngineHost.Objects().Where(g => g.activeInHierarchy);
+        /// <summary>Active objects that no fully transparent CanvasGroup above them hides.</summary>
+        static IEnumerable<GameObject> Active() => EngineHost.Objects().Where(g => g.activeInHierarchy && !Groups(g).Any(c => c.alpha == 0));
 
+        static IEnumerable<CanvasGroup> Groups(GameObject g) => g.GetComponentsInParent<CanvasGroup>();
+
+        /// <summary>Presses the named button; an object with a collider and no button gets the tap (OnMouseDown).</summary>
         static void Click(string name)
         {
-            Button b = Active().Where(g => g.name == name).Select(g => g.GetComponent<Button>()).FirstOrDefault(x => x != null);
-            if (b == null || !b.interactable) EngineHost.Output("no active button " + name);
-            else b.onClick.Invoke();
+            GameObject g = Active().FirstOrDefault(o => o.name == name && (o.GetComponent<Button>() != null || o.GetComponent<Collider2D>() != null));
+            Button b = g?.GetComponent<Button>();
+            if (b != null && b.interactable && Groups(g).All(c => c.interactable)) b.onClick.Invoke();
+            else if (g != null && b == null) foreach (MonoBehaviour mb in g.GetComponents<MonoBehaviour>()) EngineHost.Send(mb, "OnMouseDown");
+            else Debug.Log("no active button " + name);
         }
 
         /// <summary>The scene name, each active non-empty text and each active button.</summary>
@@ -89,7 +101,7 @@ namespace GameHost
                 string text = g.GetComponent<TMP_Text>()?.text ?? g.GetComponent<Text>()?.text ?? g.GetComponent<TextMesh>()?.text;
                 if (!string.IsNullOrEmpty(text)) sb.Append("text ").Append(g.name).Append(": ").Append(text.Replace("\n", " / ")).Append('\n');
                 Button b = g.GetComponent<Button>();
-                if (b != null && b.enabled && b.interactable) sb.Append("button ").Append(g.name).Append('\n');
+                if (b != null && b.enabled && b.interactable && Groups(g).All(c => c.interactable)) sb.Append("button ").Append(g.name).Append('\n');
             }
             foreach (string label in GUI.Labels) sb.Append("gui: ").Append(label).Append('\n');
             return sb.ToString().TrimEnd('\n');

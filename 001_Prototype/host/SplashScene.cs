@@ -1,5 +1,7 @@
 // Scene 0, "splash": the tip, the splash screens, the fade (tera) and the splash component that
 // sets the theme, runs the trial check and loads the main scene.
+using System;
+using System.IO;
 using UnityEngine;
 
 namespace GameHost
@@ -37,6 +39,34 @@ namespace GameHost
             s.date = 1;
             s.month = 1;
             s.year = 2020;
+
+            Managers();
+            Build.Go("fps").AddComponent<show_fps>();
+        }
+
+        /// <summary>The managers every scene uses; they keep themselves across scene loads.</summary>
+        static void Managers()
+        {
+            GameObject m = Build.Go("managers");
+            m.AddComponent<GameServicesManager>();
+            var saver = m.AddComponent<PlayerPrefSaver>();
+            saver.PPHead = ScriptableObject.CreateInstance<PPList>();
+            JsonUtility.FromJsonOverwrite(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "registered_prefs.json")), saver.PPHead);
+
+            var loading = m.AddComponent<LoadingScreen>();
+            loading.loadingPanel = Build.Go("loading screen", m, false);
+            loading.messageText = Build.Text("loading message", loading.loadingPanel);
+
+            m.AddComponent<AdManager>();
+            var audio = m.AddComponent<AudioManager>();
+            audio.musicSource = Build.Add<AudioSource>("music", m);
+            audio.sfxSource = Build.Add<AudioSource>("audio sfx", m);
+            audio.mainMenuMusic = new AudioClip("main menu music");
+            audio.gameMusic = new AudioClip("game music");
+            audio.mainGameOverMusic = new AudioClip("game over music");
+            audio.mulMenuMusic = new AudioClip("multiplayer menu music");
+            audio.ticketIncrement = new AudioClip("ticket tick");
+            m.AddComponent<BackBinder>();
         }
     }
 }

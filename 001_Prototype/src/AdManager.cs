@@ -23,6 +23,7 @@ public class AdManager : MonoBehaviour
     void Awake()
     {
         _instance = GetComponent<AdManager>();
+        DontDestroyOnLoad(gameObject);
         rewardBasedVideo = RewardBasedVideoAd.Instance;
         rewardBasedVideo.OnAdRewarded -= HandleRewardBasedVideoRewarded;
         rewardBasedVideo.OnAdRewarded += HandleRewardBasedVideoRewarded;

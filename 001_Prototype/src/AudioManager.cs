@@ -13,6 +13,7 @@ public class AudioManager : MonoBehaviour
     void Awake()
     {
         _instance = GetComponent<AudioManager>();
+        DontDestroyOnLoad(gameObject);
     }
 
     void playMusic(AudioClip clip)

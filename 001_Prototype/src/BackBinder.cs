@@ -13,6 +13,7 @@ public class BackBinder : MonoBehaviour
     void Awake()
     {
         _instance = GetComponent<BackBinder>();
+        DontDestroyOnLoad(gameObject);
     }
 
     public void setState(UIState s)

@@ -17,9 +17,17 @@ public class DevManager : MonoBehaviour
         _instance = GetComponent<DevManager>();
     }
 
+    /// <summary>
+    /// A backup found at the first sign-in, before the main menu was up, is offered here.
+    /// </summary>
     void Start()
     {
         checkgameServices();
+        if (PlayerPrefs.GetInt("askForBackup") == 1)
+        {
+            PlayerPrefs.SetInt("askForBackup", 0);
+            PlayerPrefSaver._instance.initApplyBackup(true);
+        }
     }
 
     public void checkgameServices()

@@ -89,6 +89,10 @@ public class GameServicesManager : MonoBehaviour
                     //save the playerid
                     PlayerPrefs.SetString("playerId", NPBinding.GameServices.LocalUser.Identifier);
                     Debug.Log("GameServices : Sign-In Success");
+                    if (askForBackUp)
+                    {
+                        PlayerPrefSaver._instance.initApplyBackup(true);
+                    }
 
                     if (DevManager._instance != null)
                     {

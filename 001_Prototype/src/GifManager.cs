@@ -150,6 +150,7 @@ public partial class GifManager : MonoBehaviour
 
 
         AppAdvisory.VSGIF.Record.DOSave();
+        startWorker();
     }
 
     /// <summary>

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// An obstacle's kattay: the line across the track whose crossing recycles the obstacle. Taking
-/// the obstacle from the pool brings its line back.
+/// An obstacle's kattay: the object tagged kattay, which the player's kattay collider turns off
+/// when it crosses it. Taking the obstacle from the pool turns it back on.
 /// </summary>
 public class KattayManager : MonoBehaviour
 {

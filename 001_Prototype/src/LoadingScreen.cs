@@ -14,6 +14,7 @@ public class LoadingScreen : MonoBehaviour
     void Awake()
     {
         _instance = GetComponent<LoadingScreen>();
+        DontDestroyOnLoad(gameObject);
     }
 
     public void showLoadingScreenWithMessage(string message)

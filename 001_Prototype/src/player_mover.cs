@@ -144,6 +144,7 @@ public partial class player_mover : MonoBehaviour
 				{
 					if (numObstacles - lastNumObs == 0 && score - lastScore > 100)
 					{
+						hacked = true;
 						StartCoroutine(destruction_sequence());
 
 					}

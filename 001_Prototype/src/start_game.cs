@@ -66,6 +66,7 @@ public partial class start_game : MonoBehaviour {
                 AudioManager._instance.playGameMusic();
 
                 inGameHUD.SetActive(true);
+                pm.pause_btn.SetActive(true);
                 // The fade check runs before showInstructions sets the first-time flag, so a
                 // mode's first run skips the fade-in. For example, flag 0 means no fade, then the
                 // card shows and the flag becomes 1, and the next run fades in.

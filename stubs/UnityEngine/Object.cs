@@ -127,6 +127,12 @@ namespace UnityEngine
             list.AddRange(g.components.OfType<T>());
             foreach (Transform c in g.transform.children.ToList()) Collect(c.gameObject, includeInactive, list);
         }
+        public T[] GetComponentsInParent<T>()
+        {
+            var list = new List<T>();
+            for (Transform t = transform; t != null; t = t.parent) list.AddRange(t.gameObject.GetComponents<T>());
+            return list.ToArray();
+        }
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parent)

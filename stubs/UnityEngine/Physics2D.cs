@@ -54,6 +54,14 @@ namespace UnityEngine
     public static class Physics2D
     {
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+        static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
+
+        /// <summary>The layer collision matrix of the project's physics settings.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) { ignored.Add((layer1, layer2)); ignored.Add((layer2, layer1)); }
+            else { ignored.Remove((layer1, layer2)); ignored.Remove((layer2, layer1)); }
+        }
 
         internal static void Reset() => touching.Clear();
 
@@ -72,13 +80,14 @@ namespace UnityEngine
                 for (int j = i + 1; j < live.Count; j++)
                 {
                     Collider2D a = live[i], b = live[j];
+                    if (!a.isActiveAndEnabled || !b.isActiveAndEnabled || ignored.Contains((a.gameObject.layer, b.gameObject.layer))) continue;
                     // Colliders on one body, or on no body at all, never collide.
                     if (a.GetComponentInParent<Rigidbody2D>() == b.GetComponentInParent<Rigidbody2D>()) continue;
                     if (!Overlap(a.bounds, b.bounds)) continue;
                     now.Add((a, b));
                     if (touching.Contains((a, b))) continue;
                     Notify(a, b);
-                    if (a.enabled && b.enabled && !b.destroyed && !a.destroyed) Notify(b, a);
+                    if (a.isActiveAndEnabled && b.isActiveAndEnabled) Notify(b, a);
                 }
             touching = now;
         }
