@@ -9,13 +9,10 @@ namespace Tests
         [Fact]
         public void HoldFillsReleaseStopsAHoleResetsAndTheFinalKattayLoadsMain()
         {
-            // The end reports an achievement through GameServicesManager (made by the splash scene
-            // in the final game), whose unlockAchievement reads the main scene's player_mover.
-            Game.Start();
-            new GameObject("game services").AddComponent<GameServicesManager>();
-            var mainPlayer = new GameObject("main player");
-            mainPlayer.SetActive(false);
-            player_mover.PlayerMover = mainPlayer.AddComponent<player_mover>();
+            // The end reports an achievement through GameServicesManager (made by the splash scene),
+            // whose unlockAchievement reads the main scene's player_mover: the menu comes first.
+            Game.Main();
+            EngineHost.LogLines.Clear();
             EngineHost.LoadScene("tutorial");
             var tm = Game.Find<TutorialManager>();
 

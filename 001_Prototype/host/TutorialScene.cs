@@ -13,7 +13,7 @@ namespace GameHost
         {
             void Update()
             {
-                transform.localPosition = new Vector3(2f * Mathf.Sin(Time.time * Mathf.PI), transform.localPosition.y, 0);
+                transform.localPosition = new Vector3(2f * Mathf.Sin(Time.timeSinceLevelLoad * Mathf.PI), transform.localPosition.y, 0);
             }
         }
 

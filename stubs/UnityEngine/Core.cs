@@ -14,6 +14,9 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
+        static float levelLoadTime;
+        public static float timeSinceLevelLoad => time - levelLoadTime;
+        internal static void LevelLoaded() => levelLoadTime = time;
 
         internal static void Advance(float dt)
         {
@@ -26,7 +29,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0;
+            deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = levelLoadTime = 0;
             frameCount = 0;
             timeScale = 1f;
         }

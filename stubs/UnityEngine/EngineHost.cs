@@ -139,6 +139,7 @@ namespace UnityEngine
             foreach (GameObject g in objects.Where(o => !o.destroyed && o.transform.parent == null && !o.keepOnLoad && !o.isAsset).ToList())
                 DestroyNow(g);
             activeScene = new UnityEngine.SceneManagement.Scene(name, index);
+            Time.LevelLoaded();
             Debug.Log($"Loading scene {name}");
             loading = true;
             try { scenes[index].Value(); }
