@@ -17,13 +17,13 @@ namespace Tests
         {
             string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             GameHost.Program.RegisterScenes();
-            EngineHost.Output = null;
+            EngineHost.Output = s => Console.WriteLine(s);
             EngineHost.Reset(dir);
             if (scene != null) EngineHost.LoadScene(scene);
         }
 
         /// <summary>A fresh game with the given prefs, past the splash screen into the main menu.</summary>
-        public static player_mover Main(params (string key, object value)[] prefs)
+        public static player_mover MainMenu(params (string key, object value)[] prefs)
         {
             Start();
             UnityEngine.Random.InitState(7);

@@ -9,7 +9,7 @@ namespace Tests
         [Fact]
         public void NewPlayerSeesClassicTheTutorialAndTheThemeColours()
         {
-            Game.Main();
+            Game.MainMenu();
             Assert.Equal("main", Game.Scene);
             Assert.Equal("Classic", Game.Text("mode"));
             Assert.NotNull(Game.Text("tutorial"));
@@ -22,7 +22,7 @@ namespace Tests
         [Fact]
         public void AnExperiencedPlayerSeesTapToPlayAndTheUnlockBadges()
         {
-            Game.Main(("total", 3500), ("mode unlock", 1), ("theme unlock", 1));
+            Game.MainMenu(("total", 3500), ("mode unlock", 1), ("theme unlock", 1));
             Assert.Equal("TAP TO PLAY", Game.Text("tap to play"));
             Assert.Null(Game.Text("tutorial"));
             Assert.True(Game.Object("mode unlock badge").activeSelf);
@@ -32,7 +32,7 @@ namespace Tests
         [Fact]
         public void ModesPanelRefusesLockedModesAndHighlightsTheChosenOne()
         {
-            Game.Main(("highscore", 500));
+            Game.MainMenu(("highscore", 500));
             Game.Run("click Modes");
             Assert.Equal(BackBinder.UIState.GAMEMODES, BackBinder._instance.state);
             Assert.Equal(0, PlayerPrefs.GetInt("mode unlock"));
@@ -57,7 +57,7 @@ namespace Tests
         [Fact]
         public void UnlockRulesFollowTheBestsOfTheModeBefore()
         {
-            Game.Main(("time attack highscore", 500), ("dash500_best", 30f), ("streak_best", 200));
+            Game.MainMenu(("time attack highscore", 500), ("dash500_best", 30f), ("streak_best", 200));
             Game.Run("click Modes");
             Assert.NotNull(Game.Text("dash 500 unlocked"));
             Assert.NotNull(Game.Text("streak unlocked"));
@@ -69,7 +69,7 @@ namespace Tests
             Game.Run("click Dash 500");
             Assert.Equal(500, GameModeManager._instance.dashLength);
 
-            Game.Main(("dash500_best", 31f), ("streak_best", 199));
+            Game.MainMenu(("dash500_best", 31f), ("streak_best", 199));
             Game.Run("click Modes");
             Assert.Null(Game.Text("streak unlocked"));
             Assert.Null(Game.Text("hardcore unlocked"));
@@ -78,7 +78,7 @@ namespace Tests
         [Fact]
         public void ThemesPanelAppliesUnlockedThemesAndExplainsLockedOnes()
         {
-            Game.Main(("gamesplayed", 7), ("highscore", 350), ("theme unlock", 1));
+            Game.MainMenu(("gamesplayed", 7), ("highscore", 350), ("theme unlock", 1));
             Game.Run("click Themes");
             Assert.True(Game.Object("themes").activeSelf);
             Assert.False(Game.Object("theme unlock badge").activeSelf);
@@ -100,7 +100,7 @@ namespace Tests
         [Fact]
         public void StatisticsOpenFilledAndCloseButNotInStreakMode()
         {
-            Game.Main(("gamesplayed", 12), ("shortstreakcount", 4), ("higheststreak", 9));
+            Game.MainMenu(("gamesplayed", 12), ("shortstreakcount", 4), ("higheststreak", 9));
             Game.Run("click Stats\nwait 0.3");
             Assert.Equal("12 ", Game.Text("all time games played"));
             Assert.Equal("4", Game.Text("all time short streaks"));
@@ -110,7 +110,7 @@ namespace Tests
             Game.Run("click Close stats\nwait 0.5");
             Assert.False(Game.Object("statistics").activeSelf);
 
-            Game.Main(("current mode", "streak"));
+            Game.MainMenu(("current mode", "streak"));
             Game.Run("click Stats");
             Assert.Equal("No stats for this mode", Game.Text("board message"));
             Assert.False(Game.Object("statistics").activeSelf);
@@ -119,7 +119,7 @@ namespace Tests
         [Fact]
         public void SoundButtonFlipsMuteAndIcon()
         {
-            Game.Main();
+            Game.MainMenu();
             var sfx = sfx_controller.sfx;
             Game.Run("click Sound");
             Assert.Equal(1, PlayerPrefs.GetInt("sfxon"));

@@ -19,7 +19,7 @@ namespace Tests
         [Fact]
         public void ClassicRunStreaksIdlesAndEndsWithTheBestAndTotalSaved()
         {
-            player_mover pm = Game.Main();
+            player_mover pm = Game.MainMenu();
             Game.Run("click Play\nhold 9");
             Assert.Equal("8 Streaks", Game.Text("streaks"));
             Assert.StartsWith("OMG!", Game.Text("streak"));
@@ -42,7 +42,7 @@ namespace Tests
         [Fact]
         public void StreakTiersAddTheirBonusWhileHeldAndStartOverAfterAStop()
         {
-            player_mover pm = Game.Main();
+            player_mover pm = Game.MainMenu();
             Game.Run("click Play\nhold 1.1");
             Assert.Equal("SHORT STREAK +10", Game.Text("streak"));
             Game.Run("hold 1");
@@ -61,7 +61,7 @@ namespace Tests
         [Fact]
         public void AHoleInThePathEndsTheRun()
         {
-            player_mover pm = Game.Main();
+            player_mover pm = Game.MainMenu();
             Game.Run("click Play");
             CapsuleAhead(pm, 1.5f);
             Game.Run("hold 1.5");
@@ -74,7 +74,7 @@ namespace Tests
         [Fact]
         public void TimeAttackExpiryOffersOneRevivalThenEnds()
         {
-            Game.Main(("highscore", 500), ("current mode", "time attack"));
+            Game.MainMenu(("highscore", 500), ("current mode", "time attack"));
             Game.Run("click Play");
             Assert.Equal(InstructionCardManager._instance.timeAttackRules, Game.Text("rules"));
             Game.Run("click OK\nhold 2.1");
@@ -91,7 +91,7 @@ namespace Tests
             Assert.True(PlayerPrefs.GetInt("time attack highscore") > 0);
             Assert.Equal("BEST " + PlayerPrefs.GetInt("time attack highscore"), Game.Text("best"));
 
-            Game.Main(("highscore", 500), ("current mode", "time attack"), ("time mode first time", 1));
+            Game.MainMenu(("highscore", 500), ("current mode", "time attack"), ("time mode first time", 1));
             Game.Run("click Play\nwait 61\nclick Skip\nwait 3");
             Assert.Equal(1, PlayerPrefs.GetInt("gamesplayed"));
         }
@@ -99,7 +99,7 @@ namespace Tests
         [Fact]
         public void DashRespawnsAfterAHitAndKeepsTheLowestTime()
         {
-            player_mover pm = Game.Main(("time attack highscore", 500), ("current mode", "dash500"), ("dash500 mode first time", 1));
+            player_mover pm = Game.MainMenu(("time attack highscore", 500), ("current mode", "dash500"), ("dash500 mode first time", 1));
             Game.Run("click Play");
             CapsuleAhead(pm, 1.5f);
             Game.Run("hold 1.5");
@@ -119,12 +119,12 @@ namespace Tests
         [Fact]
         public void StreakModeKillsWithoutAStreakOrWhenTooSlow()
         {
-            Game.Main(("current mode", "streak"), ("streak mode first time", 1));
+            Game.MainMenu(("current mode", "streak"), ("streak mode first time", 1));
             Game.Run("click Play\nwait 3.2");
             Assert.True(StreakModeManager._instance.calledGameOver);
             Assert.True(player_mover.gameover);
 
-            Game.Main(("current mode", "streak"), ("streak mode first time", 1));
+            Game.MainMenu(("current mode", "streak"), ("streak mode first time", 1));
             Game.Run("click Play\nhold 2.5");
             Assert.False(player_mover.gameover);
             Game.Run("wait 0.7");
@@ -138,7 +138,7 @@ namespace Tests
         [Fact]
         public void HardcoreRunsFasterAndSavesItsBest()
         {
-            player_mover pm = Game.Main(("streak_best", 200), ("current mode", "hardcore"));
+            player_mover pm = Game.MainMenu(("streak_best", 200), ("current mode", "hardcore"));
             Game.Run("click Play");
             Assert.Equal(7f, pm.MaxSpeed);
             Game.Run("hold 3\nwait 6");
@@ -150,7 +150,7 @@ namespace Tests
         [Fact]
         public void PauseStopsTimeShowsTheRulesAndATapResumes()
         {
-            player_mover pm = Game.Main(("highscore", 500), ("current mode", "time attack"), ("time mode first time", 1));
+            player_mover pm = Game.MainMenu(("highscore", 500), ("current mode", "time attack"), ("time mode first time", 1));
             Game.Run("click Play\nhold 1\nclick Pause");
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal(BackBinder.UIState.PAUSE, BackBinder._instance.state);
@@ -169,7 +169,7 @@ namespace Tests
         [Fact]
         public void RestartAndHomeReloadTheMenuAndInterstitialsFollowTheCounters()
         {
-            player_mover pm = Game.Main(("total", 4000), ("gamesplayed", 4), ("ad counter", 5));
+            player_mover pm = Game.MainMenu(("total", 4000), ("gamesplayed", 4), ("ad counter", 5));
             Game.Run("click Play\nhold 1\nwait 6");
             Assert.True(Game.Logged("[ad] interstitial"));
             Game.Run("click Restart\nwait 0.1");
@@ -178,11 +178,11 @@ namespace Tests
             Assert.False(player_mover.gameover);
             Assert.NotSame(pm, player_mover.PlayerMover);
 
-            pm = Game.Main(("total", 4000), ("gamesplayed", 4), ("ad counter", 5), ("purchaseNOADS", 1));
+            pm = Game.MainMenu(("total", 4000), ("gamesplayed", 4), ("ad counter", 5), ("purchaseNOADS", 1));
             Game.Run("click Play\nhold 1\nwait 6");
             Assert.False(Game.Logged("[ad] interstitial"));
 
-            pm = Game.Main();
+            pm = Game.MainMenu();
             Game.Run("click Play\nhold 1\nclick Pause\nclick Home\nwait 0.1");
             Assert.Equal(1, PlayerPrefs.GetInt("ad counter"));
             Assert.NotSame(pm, player_mover.PlayerMover);
@@ -192,7 +192,7 @@ namespace Tests
         [Fact]
         public void AScoreJumpWithoutObstaclesEndsTheRunUnrewarded()
         {
-            player_mover pm = Game.Main();
+            player_mover pm = Game.MainMenu();
             Game.Run("click Play\nhold 4");
             pm.kattayCollider.SetActive(false);
             pm.base_point.transform.position -= new Vector3(0, 150, 0);

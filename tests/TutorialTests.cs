@@ -11,7 +11,7 @@ namespace Tests
         {
             // The end reports an achievement through GameServicesManager (made by the splash scene),
             // whose unlockAchievement reads the main scene's player_mover: the menu comes first.
-            Game.Main();
+            Game.MainMenu();
             EngineHost.LogLines.Clear();
             EngineHost.LoadScene("tutorial");
             var tm = Game.Find<TutorialManager>();

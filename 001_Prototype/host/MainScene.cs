@@ -215,6 +215,8 @@ namespace GameHost
             displayer.themer = tm;
             displayer.GetComponent<Button>().onClick.AddListener(displayer.InflateThemes);
             tm.referalScreen = Build.Go("refer a friend", ui, false);
+            Build.Text("refer text", tm.referalScreen, "Invite a friend to earn a reward");
+            Build.Button("Close refer", tm.referalScreen, () => tm.referalScreen.SetActive(false));
 
             Modes(game, ui, menuHUD, pm, sub, deathPoint, reverse);
 
@@ -307,8 +309,8 @@ namespace GameHost
             Build.Clips(panel, 0.5f, "game modes up", "game modes down");
             gm.timeModeHud = panel;
             gm.gameModeText = Build.Text("mode", menuHUD).gameObject;
-            gm.modeUnlockNotify = Build.Go("mode unlock badge", menuHUD);
-            gm.themeUnlockNotify = Build.Go("theme unlock badge", menuHUD);
+            gm.modeUnlockNotify = Build.Text("mode unlock badge", menuHUD, "NEW MODE").gameObject;
+            gm.themeUnlockNotify = Build.Text("theme unlock badge", menuHUD, "NEW THEME").gameObject;
             Build.Button("Modes", menuHUD, gm.ExpandModeHud);
             Build.Button("Close modes", panel, gm.CollapseModeHud);
             gm.classicButton = Build.Button("Classic", panel, gm.setClassicMode).gameObject;
@@ -367,9 +369,13 @@ namespace GameHost
         /// <summary>Game services, sharing, GIF, rate us, backup, reward center, online entry and settings.</summary>
         static void Services(GameObject game, GameObject ui, GameObject menuHUD, GameObject restart)
         {
+            var loading = game.AddComponent<LoadingScreen>();
+            loading.loadingPanel = Build.Go("loading screen", ui, false);
+            loading.messageText = Build.Text("loading message", loading.loadingPanel);
+
             var gameOver = game.AddComponent<GameOver_String_Data>();
-            Build.Button("Achievements", menuHUD, gameOver.showAchievementsBoard);
-            Build.Button("Leaderboards", menuHUD, gameOver.showLeaderBoard);
+            Build.Button("Achievements", restart, gameOver.showAchievementsBoard);
+            Build.Button("Leaderboards", restart, gameOver.showLeaderBoard);
             Build.Button("Restore scores", menuHUD, () => GameServicesManager._instance.RestoreScores());
 
             var modes = game.GetComponent<GameModeManager>();
@@ -430,7 +436,7 @@ namespace GameHost
             rewards.paddlePopUnlockSprite = new Sprite("paddlepop unlocked");
             rewards.tronUnlockSprite = new Sprite("tron unlocked");
             rewards.falconUnlockSprite = new Sprite("falcon unlocked");
-            rewards.rewardAlertExclaimation = Build.Go("rewards badge", menuHUD, false);
+            rewards.rewardAlertExclaimation = Build.Text("rewards badge", menuHUD, "!", false).gameObject;
             GameObject center = Build.Go("reward center", ui, false);
             Build.Clips(center, 0.5f, "circle-intro", "circle-outro");
             rewards.rewardCenterHUD = center;
@@ -450,7 +456,7 @@ namespace GameHost
 
             // Settings: game services, backup, and the rings in the theme colours.
             GameObject settings = Build.Go("settings", ui, false);
-            var dev = settings.AddComponent<DevManager>();
+            var dev = game.AddComponent<DevManager>();
             dev.gameServicesStatusText = Build.Text("game services", settings);
             dev.signInButton = Build.Button("Sign in", settings, () => GameServicesManager._instance.gameServicesLogin()).gameObject;
             dev.signOutButton = Build.Button("Sign out", settings, () => GameServicesManager._instance.gameServicesLogOut()).gameObject;

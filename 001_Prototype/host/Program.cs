@@ -68,6 +68,10 @@ namespace GameHost
                     Input.SetTouch(false);
                     break;
                 case "click": Click(arg); break;
+                case "type": Type(arg); break;
+                case "answer":
+                    if (!VoxelBusters.NativePlugins.NPBinding.UI.Answer(arg)) Debug.Log("no open dialog has a button " + arg);
+                    break;
                 case "back": Input.PressBack(); EngineHost.Frame(); break;
                 case "screen": EngineHost.Output?.Invoke(Screen()); break;
                 default: Debug.Log("unknown command: " + parts[0]); break;
@@ -91,6 +95,16 @@ namespace GameHost
             else Debug.Log("no active button " + name);
         }
 
+        /// <summary>Types into the named input field ("type NAME TEXT"; NAME is one word) and ends the edit.</summary>
+        static void Type(string arg)
+        {
+            string[] p = arg.Split(' ', 2);
+            InputField f = Active().Where(g => g.name == p[0]).Select(g => g.GetComponent<InputField>()).FirstOrDefault(x => x != null);
+            if (f == null) { Debug.Log("no active input field " + p[0]); return; }
+            f.text = p.Length > 1 ? p[1] : "";
+            f.onEndEdit.Invoke(f.text);
+        }
+
         /// <summary>The scene name, each active non-empty text and each active button.</summary>
         public static string Screen()
         {
@@ -104,6 +118,7 @@ namespace GameHost
                 if (b != null && b.enabled && b.interactable && Groups(g).All(c => c.interactable)) sb.Append("button ").Append(g.name).Append('\n');
             }
             foreach (string label in GUI.Labels) sb.Append("gui: ").Append(label).Append('\n');
+            foreach (string dialog in VoxelBusters.NativePlugins.NPBinding.UI.OpenDialogs) sb.Append("dialog: ").Append(dialog).Append('\n');
             return sb.ToString().TrimEnd('\n');
         }
     }

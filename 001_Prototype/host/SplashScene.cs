@@ -35,6 +35,9 @@ namespace GameHost
             s.mulMsg = Build.Text("multiplayer message", root, "Now with multiplayer races").gameObject;
             s.tera = tera;
             s.loadingParent = Build.Go("loading", root, false);
+            var loading = root.AddComponent<LoadingScreen>();
+            loading.loadingPanel = s.loadingParent;
+            loading.messageText = Build.Text("loading message", s.loadingParent);
             // The trial's expiry date: a valid date in the past.
             s.date = 1;
             s.month = 1;
@@ -52,10 +55,6 @@ namespace GameHost
             var saver = m.AddComponent<PlayerPrefSaver>();
             saver.PPHead = ScriptableObject.CreateInstance<PPList>();
             JsonUtility.FromJsonOverwrite(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "registered_prefs.json")), saver.PPHead);
-
-            var loading = m.AddComponent<LoadingScreen>();
-            loading.loadingPanel = Build.Go("loading screen", m, false);
-            loading.messageText = Build.Text("loading message", loading.loadingPanel);
 
             m.AddComponent<AdManager>();
             var audio = m.AddComponent<AudioManager>();

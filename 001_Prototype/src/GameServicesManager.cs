@@ -225,7 +225,7 @@ public void RestoreScores()
 
 
         loadedLeaderBoard = NPBinding.GameServices.CreateLeaderboardWithGlobalID(GSC.SINELINE_DASH500_LEADERBOARD);
-        PlayerPrefs.SetFloat("dash500_best", int.Parse(loadedLeaderBoard.LocalUserScore.ToString())*1000); 
+        PlayerPrefs.SetFloat("dash500_best", int.Parse(loadedLeaderBoard.LocalUserScore.ToString())/1000f); 
 
         loadedLeaderBoard = NPBinding.GameServices.CreateLeaderboardWithGlobalID(GSC.SINELINE_TIMEMODE_LEADERBOARD);
         PlayerPrefs.SetInt("time attack highscore", int.Parse(loadedLeaderBoard.LocalUserScore.ToString()));

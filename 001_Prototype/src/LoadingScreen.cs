@@ -14,7 +14,6 @@ public class LoadingScreen : MonoBehaviour
     void Awake()
     {
         _instance = GetComponent<LoadingScreen>();
-        DontDestroyOnLoad(gameObject);
     }
 
     public void showLoadingScreenWithMessage(string message)

@@ -1,6 +1,7 @@
 // Stand-in for the AppAdvisory VSGIF plug-in: Record counts the frames shown while recording;
-// DOSave ends the recording, and GIFElement's worker then writes slgr.gif (blank frames of the
-// recorded count) to the data folder, raising m_Progress to 100 over a second before it is done.
+// DOSave ends the recording, and GIFElement's worker then encodes them, 60 frames a second of real
+// time, raising m_Progress to 100, and writes slgr.gif (blank frames of the recorded count) to the
+// data folder when it is done.
 using System.IO;
 using UnityEngine;
 
@@ -40,7 +41,7 @@ namespace AppAdvisory.VSGIF
         void Update()
         {
             if (!working) return;
-            Record._instance.m_Progress += 100f * Time.unscaledDeltaTime;
+            Record._instance.m_Progress += 100f * 60f * Time.unscaledDeltaTime / System.Math.Max(1, Record._instance.frames);
             if (Record._instance.m_Progress < 100f) return;
             Record._instance.m_Progress = 100f;
             WriteGif(Path.Combine(Application.persistentDataPath, "slgr.gif"), Record._instance.frames);

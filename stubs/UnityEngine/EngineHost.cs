@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's player loop. Not a Unity API: the host program (and the tests)
 // register scene setups here, load scenes and drive frames. One frame runs, in order: Start of new
-// behaviours, Invoke calls that are due, Update, coroutines, work posted from other threads,
-// LateUpdate, 2D collisions, OnGUI, end-of-frame coroutines, destruction, a pending scene load.
+// behaviours, Invoke calls that are due, Update, coroutines, work posted from other threads (HTTP
+// replies, which the frame waits for), LateUpdate, 2D collisions, OnGUI, end-of-frame coroutines,
+// destruction, a pending scene load.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -87,6 +88,7 @@ namespace UnityEngine
             RunInvokes();
             foreach (MonoBehaviour mb in Behaviours()) if (mb.started) Send(mb, "Update");
             RunCoroutines(false);
+            StandInHttp.WaitForReplies();
             while (true)
             {
                 Action a;

@@ -4,14 +4,26 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    /// <summary>The HTTP shared by the stand-ins: the http_proxy setting is read on every request.</summary>
+    /// <summary>
+    /// The HTTP shared by the stand-ins: the http_proxy setting is read on every request. A frame waits
+    /// for the replies to the requests sent before it, so a reply reaches the game in the next frame.
+    /// </summary>
     static class StandInHttp
     {
         static readonly Dictionary<string, HttpClient> clients = new Dictionary<string, HttpClient>();
+        static int pending;
+        static readonly object gate = new object();
+
+        internal static void WaitForReplies()
+        {
+            lock (gate)
+                while (pending > 0) Monitor.Wait(gate);
+        }
 
         static HttpClient Client()
         {
@@ -31,6 +43,7 @@ namespace UnityEngine
         internal static void Send(string url, IDictionary<string, string> form, Action<int, string, string> done)
         {
             HttpClient client = Client();
+            lock (gate) pending++;
             Task.Run(async () =>
             {
                 int status = 0; string body = "", error = null;
@@ -44,6 +57,7 @@ namespace UnityEngine
                 }
                 catch (Exception e) { error = e.Message; }
                 EngineHost.Post(() => done(status, body, error));
+                lock (gate) { pending--; Monitor.PulseAll(gate); }
             });
         }
     }
