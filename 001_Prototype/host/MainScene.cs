@@ -70,6 +70,9 @@ namespace GameHost
             spawn.gates = Pool(header, "gate", 4, false);
             spawn.triArcs = Pool(header, "tri arc", 4, false);
             spawn.sprouts = Pool(header, "sprout", 4, false);
+            var helper = header.AddComponent<obstacleHelper>();
+            helper.sprites = header.GetComponentsInChildren<SpriteRenderer>(true);
+            helper.colliders = new Collider[0];
             foreach (GameObject sprout in spawn.sprouts)
             {
                 var grow = sprout.AddComponent<TriggerNextSprout>();

@@ -23,7 +23,7 @@ public partial class RandomRingColor : MonoBehaviour
             // Incremented before the name check, so on a match i already points one past the
             // current theme.
             i++;
-            if (currentTheme.name == theme.name)
+            if (currentTheme.themeName == theme.name)
                 break;
         }
         
