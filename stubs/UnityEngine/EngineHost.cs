@@ -64,6 +64,7 @@ namespace UnityEngine
             VoxelBusters.NativePlugins.NPBinding.Reset();
             Networking.NetworkServer.Reset();
             Networking.NetworkManager.ClientAttempts.Clear();
+            Purchasing.StoreController.Paying = false;
         }
 
         /// <summary>Loads a scene at once, outside a frame.</summary>

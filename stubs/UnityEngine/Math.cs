@@ -153,6 +153,8 @@ namespace UnityEngine
         public static float Floor(float f) => (float)Math.Floor(f);
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
         public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
+        public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
+        public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     }
 

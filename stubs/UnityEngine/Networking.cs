@@ -4,7 +4,8 @@
 // address records the attempt (there is no connection across processes). NetworkWriter and
 // NetworkReader are a real binary format. The lobby manager makes the local lobby player on
 // StartHost, changes to the play scene when every lobby player is ready, and there makes a game
-// player per lobby player. Also the legacy Network and NetworkTransport calls, as plain calls.
+// player per lobby player. Stopping the client or server destroys the spawned objects. Also the
+// legacy Network and NetworkTransport calls, as plain calls.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -38,6 +39,7 @@ namespace UnityEngine.Networking
                 w.Write(value != 0 ? (byte)(b | 0x80) : b);
             } while (value != 0);
         }
+        public void Write(ushort value) => w.Write(value);
         public void Write(float value) => w.Write(value);
         public void Write(Vector3 value) { w.Write(value.x); w.Write(value.y); w.Write(value.z); }
         public void Write(Quaternion value) { w.Write(value.x); w.Write(value.y); w.Write(value.z); w.Write(value.w); }
@@ -59,6 +61,7 @@ namespace UnityEngine.Networking
                 if ((b & 0x80) == 0) return value;
             }
         }
+        public ushort ReadUInt16() => r.ReadUInt16();
         public float ReadSingle() => r.ReadSingle();
         public Vector3 ReadVector3() => new Vector3(r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
         public Quaternion ReadQuaternion() => new Quaternion(r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
@@ -120,6 +123,8 @@ namespace UnityEngine.Networking
         public T this[int i] => items[i];
         public void Add(T item) { items.Add(item); behaviour?.SetDirtyBit(1u); }
         public void Clear() { items.Clear(); behaviour?.SetDirtyBit(1u); }
+        /// <summary>Adds an item read from the server, without marking the list changed.</summary>
+        public void AddInternal(T item) => items.Add(item);
         public IEnumerator<T> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
 
@@ -146,6 +151,12 @@ namespace UnityEngine.Networking
         }
 
         internal static GameObject Find(uint netId) => spawned.TryGetValue(netId, out GameObject g) && g != null ? g : null;
+        /// <summary>Destroys every spawned object, as stopping the client or server does.</summary>
+        internal static void DestroyAll()
+        {
+            foreach (GameObject g in spawned.Values) Object.Destroy(g);
+            spawned.Clear();
+        }
         internal static void Reset() { spawned.Clear(); active = localClientActive = false; NetworkClient.active = false; }
     }
 
@@ -193,8 +204,8 @@ namespace UnityEngine.Networking
         }
 
         public void StopHost() { bool was = NetworkServer.localClientActive; StopClient(); if (was) StopServer(); }
-        public void StopServer() { if (!NetworkServer.active) return; NetworkServer.active = NetworkServer.localClientActive = false; isNetworkActive = NetworkClient.active; OnStopServer(); }
-        public void StopClient() { if (!NetworkClient.active) return; NetworkClient.active = false; isNetworkActive = NetworkServer.active; OnStopClient(); }
+        public void StopServer() { if (!NetworkServer.active) return; NetworkServer.active = NetworkServer.localClientActive = false; isNetworkActive = NetworkClient.active; NetworkServer.DestroyAll(); OnStopServer(); }
+        public void StopClient() { if (!NetworkClient.active) return; NetworkClient.active = false; isNetworkActive = NetworkServer.active; NetworkServer.DestroyAll(); OnStopClient(); }
 
         public virtual void OnStartHost() { }
         public virtual void OnStartServer() { }
@@ -269,8 +280,8 @@ namespace UnityEngine.Networking
 
         IEnumerator SpawnGamePlayers()
         {
-            // The scene loads at the end of this frame; its objects wake before the game players come.
-            yield return null;
+            // The scene loads at the end of a frame; its objects wake before the game players come.
+            yield return new WaitUntil(() => SceneManager.GetActiveScene().name == playScene);
             foreach (NetworkLobbyPlayer lp in lobbySlots.Where(p => p != null).ToList())
             {
                 GameObject gp = Instantiate(gamePlayerPrefab);
