@@ -36,7 +36,8 @@ namespace GameHost
             ApplySettings();
             RegisterScenes();
             EngineHost.Reset(Application.persistentDataPath);
-            EngineHost.LoadScene(EngineHost.SceneNames.First());
+            // A dedicated host (DEDICATED_HOST=1) starts in the lobby, where it registers its room.
+            EngineHost.LoadScene(Environment.GetEnvironmentVariable("DEDICATED_HOST") == "1" ? "lobby" : EngineHost.SceneNames.First());
             string line;
             while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
             {
@@ -62,6 +63,8 @@ namespace GameHost
                     Input.SetTouch(false);
                     break;
                 case "click": Click(arg); break;
+                case "type": Type(arg); break;
+                case "slide": Slide(arg); break;
                 case "back": Input.PressBack(); EngineHost.Frame(); break;
                 case "screen": EngineHost.Output(Screen()); break;
                 default: EngineHost.Output("unknown command: " + parts[0]); break;
@@ -77,6 +80,31 @@ namespace GameHost
             Button b = Active().Where(g => g.name == name).Select(g => g.GetComponent<Button>()).FirstOrDefault(x => x != null);
             if (b == null || !b.interactable) EngineHost.Output("no active button " + name);
             else b.onClick.Invoke();
+        }
+
+        /// <summary>The active T whose object's name starts the argument (names may have spaces), and the rest.</summary>
+        static (T, string) Named<T>(string arg) where T : Component
+        {
+            T c = Active().Select(g => g.GetComponent<T>()).Where(x => x != null && (arg == x.name || arg.StartsWith(x.name + " ")))
+                .OrderByDescending(x => x.name.Length).FirstOrDefault();
+            return (c, c == null ? "" : arg.Substring(c.name.Length).Trim());
+        }
+
+        /// <summary>"NAME TEXT": types the text into the active input field and ends the edit.</summary>
+        static void Type(string arg)
+        {
+            (InputField f, string text) = Named<InputField>(arg);
+            if (f == null) { EngineHost.Output("no active input field " + arg); return; }
+            f.text = text;
+            f.onEndEdit.Invoke(text);
+        }
+
+        /// <summary>"NAME VALUE": moves the active slider to the value.</summary>
+        static void Slide(string arg)
+        {
+            (Slider s, string value) = Named<Slider>(arg);
+            if (s == null) EngineHost.Output("no active slider " + arg);
+            else s.value = Seconds(value);
         }
 
         /// <summary>The scene name, each active non-empty text and each active button.</summary>

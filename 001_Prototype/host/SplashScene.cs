@@ -1,5 +1,6 @@
 // Scene 0, "splash": the tip, the splash screens, the fade (tera) and the splash component that
-// sets the theme, runs the trial check and loads the main scene.
+// sets the theme, runs the trial check and loads the main scene; and the referral manager, kept
+// for the rest of the run.
 using UnityEngine;
 
 namespace GameHost
@@ -37,6 +38,10 @@ namespace GameHost
             s.date = 1;
             s.month = 1;
             s.year = 2020;
+
+            var referral = Build.Add<ReferralManager>("referral manager");
+            referral.currentGameData = ScriptableObject.CreateInstance<GameData>();
+            referral.referralMessage = "Race me in multiplayer! My referral code: ";
         }
     }
 }

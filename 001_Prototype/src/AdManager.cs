@@ -86,6 +86,13 @@ public class AdManager : MonoBehaviour
 
     void onVideoFinished()
     {
+        if (SceneManager.GetActiveScene().name == "lobby")
+        {
+            // One ticket a video; mode 1 logs tickets from ads. The store's timer starts again.
+            TicketStoreManager._instance.incrementTickets(1, 1);
+            TicketStoreManager._instance.updateServerAdTime();
+            return;
+        }
         TimeMode._instance.onVideoCompleted();
     }
 }

@@ -46,6 +46,18 @@ public class BackBinder : MonoBehaviour
             case UIState.THEMES:
                 theme_manager.ThemeManager.Collapse();
                 break;
+            case UIState.MULLOBBY:
+                Prototype.NetworkLobby.LobbyManager.s_Singleton.backButton.onClick.Invoke();
+                break;
+            case UIState.MULSTORE:
+                TicketStoreManager._instance.ToggleStore(false);
+                break;
+            case UIState.MULPAUSE:
+                Legend._instance.UnPause();
+                break;
+            case UIState.MULUNPAUSE:
+                Legend._instance.pauseGame();
+                break;
         }
     }
 }

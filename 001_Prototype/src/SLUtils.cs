@@ -69,7 +69,7 @@ public static class SLUtils
 		var e = Mathf.Sqrt (Mathf.Pow (b, 2) - (4 * a * c));
 		var rank1 = (-b + e) / (2 * a);
 		var rank2 = (-b - e) / (2 * a);
-		var rank = Mathf.Floor (rank1 > 0 ? rank1 : rank2);
+		var rank = Mathf.Floor (rank1 >= 0 ? rank1 : rank2);
 		return (int)rank;
 	}
 
