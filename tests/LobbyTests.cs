@@ -1,0 +1,239 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Net;
+using PelbeVik;
+using Prototype.NetworkLobby;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.Purchasing;
+using Xunit;
+
+namespace Tests
+{
+    public class LobbyTests
+    {
+        /// <summary>The game server stand-in on a free loopback port, reached through http_proxy.</summary>
+        internal static GameServer.Server Serve()
+        {
+            var server = new GameServer.Server();
+            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Start(0));
+            return server;
+        }
+
+        internal static void Stop(GameServer.Server server)
+        {
+            server.Stop();
+            Environment.SetEnvironmentVariable("http_proxy", null);
+        }
+
+        /// <summary>Runs frames until the condition holds; replies from the server take real time.</summary>
+        internal static void Until(Func<bool> condition, float seconds = 10)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
+                EngineHost.Frame();
+                System.Threading.Thread.Sleep(1);
+            }
+        }
+
+        /// <summary>The lobby as the main menu opens it after the online checks, for the player the
+        /// base request form names.</summary>
+        internal static void OnlineLobby(bool splash = false)
+        {
+            Game.Start(splash ? "splash" : null);
+            PlayerPrefs.SetString("playerId", SLUtils.mulRequestBase["PLAYER_ID"]);
+            PlayerPrefs.SetInt("show online panel", 1);
+            EngineHost.LoadScene("lobby");
+            Game.Run("wait 0.6");
+        }
+
+        static Broadcaster Host(string name)
+        {
+            var b = new Broadcaster(name, 1f, Game.Find<TSBroadcast>().port);
+            Game.Find<TSBroadcast>().StartCoroutine(b.startBroadCaster());
+            return b;
+        }
+
+        [Fact]
+        public void LanLobbyListsAHostItHearsJoinsItSetsNameAndLengthAndGoesBackToMain()
+        {
+            Game.Start("lobby");
+            Broadcaster.BroadcastAddress = IPAddress.Loopback;
+            Game.Run("wait 0.1");
+            Broadcaster alice = Host("Alice");
+            Until(() => Game.Screen().Contains("text host list: Alice 127.0.0.1"));
+            Game.Run("click join");
+            Assert.Equal(new[] { "127.0.0.1:7777" }, NetworkManager.ClientAttempts);
+            alice.stopBroadCaster();
+            Until(() => !Game.Screen().Contains("text host list"));
+
+            Game.Run("click host\nwait 0.5\ntype name Bob\nclick race options\nslide race length 3");
+            Assert.Equal("Bob", PlayerPrefs.GetString("mulPlayerName"));
+            Assert.Equal("Bob", LobbyManager.s_Singleton.lutils.selfLobbyPlayer.playerName);
+            Assert.Contains("text race mode: SPRINT", Game.Screen());
+            Assert.Equal(200, LobbyManager.s_Singleton.gamePlayerPrefab.GetComponent<NetworkSpawnner>().spawnCount);
+            Game.Run("back\nwait 0.1");
+            Assert.Equal("main", Game.Scene);
+            Assert.True(Game.Logged("[network] legacy disconnect"));
+        }
+
+        [Fact]
+        public void HostListStepsThroughTheHostsItHeard()
+        {
+            Game.Start("lobby");
+            Broadcaster.BroadcastAddress = IPAddress.Loopback;
+            Game.Run("wait 0.1");
+            Broadcaster alice = Host("Alice");
+            Until(() => Game.Screen().Contains("text host list: Alice"));
+            Assert.DoesNotContain("button next host", Game.Screen());
+            Broadcaster bea = Host("Bea");
+            Until(() => Game.Screen().Contains("button next host"));
+            Assert.DoesNotContain("button previous host", Game.Screen());
+            Game.Run("click next host");
+            Assert.Contains("text host list: Bea", Game.Screen());
+            Assert.DoesNotContain("button next host", Game.Screen());
+            Game.Run("click previous host");
+            Assert.Contains("text host list: Alice", Game.Screen());
+            bea.stopBroadCaster();
+            Until(() => !Game.Screen().Contains("button next host"));
+            alice.stopBroadCaster();
+            Until(() => !Game.Screen().Contains("text host list"));
+        }
+
+        [Fact]
+        public void OnlineLobbyRetriesAnEmptyRoomListThenJoinsTheRoomADedicatedHostRegistered()
+        {
+            var server = Serve();
+            int fetches = 0;
+            server.Log = line => { if (line.Contains("get_rooms")) fetches++; };
+            try
+            {
+                OnlineLobby();
+                Game.Run("click find room");
+                Until(() => Game.Screen().Contains("text room status: No rooms found. Please try again"), 20);
+                Assert.Equal(6, fetches);
+                Assert.False(OnlinePanelManager._instance.isFindingRoom);
+
+                TSMasterServerManager host = LobbyManager.s_Singleton.serverManager;
+                host.gamePort = 7790;
+                host.startDedicatedhost();
+                Until(() => server.Rooms().Count == 1);
+                Assert.Equal(("Room 7790", "127.0.0.1", 7790), (server.Rooms()[0].Name, server.Rooms()[0].Ip, server.Rooms()[0].Port));
+
+                Game.Run("click find room");
+                Until(() => NetworkManager.ClientAttempts.Count == 1);
+                Assert.Equal("127.0.0.1:7790", NetworkManager.ClientAttempts[0]);
+                Assert.True(LobbyManager.isDedicatedServerClient);
+                Assert.Contains("text loading message: Joining room.", Game.Screen());
+            }
+            finally { Stop(server); }
+        }
+
+        [Fact]
+        public void TicketStoreShowsTicketsRewardsAVideoAndRefusesAnUnpaidPurchase()
+        {
+            var server = Serve();
+            try
+            {
+                OnlineLobby();
+                string pid = PlayerPrefs.GetString("playerId");
+                Game.Run("click ticket store");
+                Until(() => Game.Screen().Contains("button watch ad"));
+                Assert.Contains("text store tickets: YOU HAVE 0 x", Game.Screen());
+
+                Game.Run("click watch ad");
+                Until(() => server.Tickets(pid) == 1 && Game.Screen().Contains("text ad timer text: 01:5"));
+                Assert.Contains(pid + " 1 1", server.TicketLog());
+                Assert.DoesNotContain("button watch ad", Game.Screen());
+
+                Game.Run("click buy pack 1\nwait 0.1");
+                Assert.True(Game.Logged("[billing] ticket pack 1: unpaid"));
+                Assert.True(Game.Logged("Purchase failed"));
+                StoreController.Paying = true;
+                Game.Run("click buy pack 2");
+                Until(() => server.Tickets(pid) == 26);
+                Until(() => Game.Screen().Contains("text store tickets: YOU HAVE 26 x"), 20);
+            }
+            finally { Stop(server); }
+        }
+
+        [Fact]
+        public void AdTimerCountsDownTheServersWaitThenOffersTheAd()
+        {
+            var server = Serve();
+            try
+            {
+                OnlineLobby();
+                server.SetLastAd(PlayerPrefs.GetString("playerId"), DateTime.UtcNow.AddSeconds(-100));
+                Game.Run("click ticket store");
+                Until(() => Game.Screen().Contains("text ad timer text: 00:1"));
+                Assert.DoesNotContain("button watch ad", Game.Screen());
+                Game.Run("wait 21");
+                Assert.Contains("button watch ad", Game.Screen());
+                Assert.DoesNotContain("ad timer text", Game.Screen());
+            }
+            finally { Stop(server); }
+        }
+
+        [Fact]
+        public void AFriendsReferralCodeGivesFiveTickets()
+        {
+            var server = Serve();
+            try
+            {
+                OnlineLobby(splash: true);
+                VoxelBusters.NativePlugins.NPBinding.GameServices.LocalUser.Authenticate(null);
+                PlayerPrefs.SetString("playerId", "alice-pid-1234");
+                Game.Run("wait 0.1\nclick refer friend");
+                Until(() => Game.Logged("referral code updated"));
+                Assert.Equal("playeralice", PlayerPrefs.GetString("ReferralCode"));
+                Assert.True(Game.Logged("playeralice"));
+
+                PlayerPrefs.SetString("playerId", "bob-pid-5678");
+                Game.Run("type referral code playeralice");
+                Until(() => server.Tickets("bob-pid-5678") == 5);
+                Assert.Contains("Code applied successfully.You have received +5 tickets", Game.Screen());
+            }
+            finally { Stop(server); }
+        }
+
+        [Fact]
+        public void ReferralRepliesAndMistakesAreShown()
+        {
+            var server = Serve();
+            try
+            {
+                OnlineLobby(splash: true);
+                PlayerPrefs.SetString("playerId", "carl-pid-0001");
+                Game.Run("type referral code ");
+                Assert.Contains("entered entire message from your friend", Game.Screen());
+                Game.Run("wait 3.1");
+                Assert.DoesNotContain("text loading message", Game.Screen());
+
+                OnlinePanelManager._instance.showReferralEntry();
+                Game.Run("type referral code nosuchcode");
+                Until(() => Game.Screen().Contains("make sure that you have entered the correct code"));
+                Game.Run("wait 3.5");
+                Assert.Contains("no referral code", Game.Screen());
+
+                // Marking needs a player the server knows.
+                Game.Run("click no referral code");
+                Until(() => Game.Logged("Could not mark referral"));
+                var loading = new GameObject("loading screen").AddComponent<LoadingScreen>();
+                loading.loadingPanel = new GameObject("loading panel");
+                loading.messageText = loading.loadingPanel.AddComponent<TMPro.TextMeshProUGUI>();
+                ReferralManager._instance.tryRegisterPlayerAndStart("nosuchcode");
+                Until(() => loading.messageText.text.StartsWith("INVALID CODE!.Please make sure that you have entered the correct code"));
+                ReferralManager._instance.setSelfAsReferred();
+                Until(() => Game.Logged("referral marked"));
+                OnlinePanelManager._instance.showReferralEntry();
+                Game.Run("type referral code anything");
+                Until(() => Game.Screen().Contains("Sorry,You are an existing player"));
+            }
+            finally { Stop(server); }
+        }
+    }
+}
