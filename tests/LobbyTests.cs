@@ -156,6 +156,8 @@ namespace Tests
                 Game.Run("click buy pack 2");
                 Until(() => server.Tickets(pid) == 26);
                 Until(() => Game.Screen().Contains("text store tickets: YOU HAVE 26 x"), 20);
+                Game.Run("back\nwait 0.4");
+                Assert.DoesNotContain("button close store", Game.Screen());
             }
             finally { Stop(server); }
         }
@@ -213,15 +215,15 @@ namespace Tests
                 Game.Run("wait 3.1");
                 Assert.DoesNotContain("text loading message", Game.Screen());
 
-                OnlinePanelManager._instance.showReferralEntry();
-                Game.Run("type referral code nosuchcode");
+                // Marking needs a player the server knows.
+                Game.Run("click no referral code");
+                Until(() => Game.Logged("Could not mark referral"));
+                Assert.DoesNotContain("no referral code", Game.Screen());
+                ReferralManager._instance.verifyReferral("nosuchcode");
                 Until(() => Game.Screen().Contains("make sure that you have entered the correct code"));
                 Game.Run("wait 3.5");
                 Assert.Contains("no referral code", Game.Screen());
 
-                // Marking needs a player the server knows.
-                Game.Run("click no referral code");
-                Until(() => Game.Logged("Could not mark referral"));
                 var loading = new GameObject("loading screen").AddComponent<LoadingScreen>();
                 loading.loadingPanel = new GameObject("loading panel");
                 loading.messageText = loading.loadingPanel.AddComponent<TMPro.TextMeshProUGUI>();
@@ -229,7 +231,6 @@ namespace Tests
                 Until(() => loading.messageText.text.StartsWith("INVALID CODE!.Please make sure that you have entered the correct code"));
                 ReferralManager._instance.setSelfAsReferred();
                 Until(() => Game.Logged("referral marked"));
-                OnlinePanelManager._instance.showReferralEntry();
                 Game.Run("type referral code anything");
                 Until(() => Game.Screen().Contains("Sorry,You are an existing player"));
             }

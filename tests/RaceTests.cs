@@ -38,7 +38,12 @@ namespace Tests
             Assert.Contains("text countdown: 2", Game.Screen());
             Game.Run("click pause");
             Assert.False(Legend._instance.isPaused);
-            Game.Run("wait 2.5\nhold 40\nwait 0.2");
+            // The back key pauses and resumes once the race is on.
+            Game.Run("wait 2.5\nback");
+            Assert.Contains("button resume", Game.Screen());
+            Game.Run("back\nwait 0.7");
+            Assert.DoesNotContain("button resume", Game.Screen());
+            Game.Run("hold 40\nwait 0.2");
             var mover = Legend._instance.localPlayer.GetComponent<MUL_PlayerMover>();
             Assert.True(mover.finishedRace);
             string screen = Game.Screen();

@@ -115,11 +115,7 @@ namespace GameHost
             Build.Button("ticket store", online.panel, () => store.ToggleStore(true));
             online.referralEntry = Build.Go("referral entry", online.panel);
             GameObject entry = online.referralEntry;
-            Build.Add<InputField>("referral code", entry).onEndEdit.AddListener(code =>
-            {
-                entry.SetActive(false);
-                ReferralManager._instance.verifyReferral(code);
-            });
+            Build.Add<InputField>("referral code", entry).onEndEdit.AddListener(code => ReferralManager._instance.verifyReferral(code));
             Build.Button("no referral code", entry, () =>
             {
                 entry.SetActive(false);
