@@ -13,18 +13,18 @@ namespace Tests
 {
     public class LobbyTests
     {
-        /// <summary>The game server stand-in on a free loopback port, reached through http_proxy.</summary>
-        internal static GameServer.Server Serve()
+        /// <summary>Runs the body with the game server stand-in on a free loopback port, reached through
+        /// http_proxy.</summary>
+        internal static void WithServer(Action<GameServer.Server> body)
         {
             var server = new GameServer.Server();
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Start(0));
-            return server;
-        }
-
-        internal static void Stop(GameServer.Server server)
-        {
-            server.Stop();
-            Environment.SetEnvironmentVariable("http_proxy", null);
+            try { body(server); }
+            finally
+            {
+                server.Stop();
+                Environment.SetEnvironmentVariable("http_proxy", null);
+            }
         }
 
         /// <summary>Runs frames until the condition holds; replies from the server take real time.</summary>
@@ -50,6 +50,14 @@ namespace Tests
             Game.Run("wait 0.6");
         }
 
+        /// <summary>The LAN lobby, with every broadcast kept on loopback.</summary>
+        internal static void LanLobby()
+        {
+            Game.Start("lobby");
+            Broadcaster.BroadcastAddress = IPAddress.Loopback;
+            Game.Run("wait 0.1");
+        }
+
         static Broadcaster Host(string name)
         {
             var b = new Broadcaster(name, 1f, Game.Find<TSBroadcast>().port);
@@ -60,9 +68,7 @@ namespace Tests
         [Fact]
         public void LanLobbyListsAHostItHearsJoinsItSetsNameAndLengthAndGoesBackToMain()
         {
-            Game.Start("lobby");
-            Broadcaster.BroadcastAddress = IPAddress.Loopback;
-            Game.Run("wait 0.1");
+            LanLobby();
             Broadcaster alice = Host("Alice");
             Until(() => Game.Screen().Contains("text host list: Alice 127.0.0.1"));
             Game.Run("click join");
@@ -83,9 +89,7 @@ namespace Tests
         [Fact]
         public void HostListStepsThroughTheHostsItHeard()
         {
-            Game.Start("lobby");
-            Broadcaster.BroadcastAddress = IPAddress.Loopback;
-            Game.Run("wait 0.1");
+            LanLobby();
             Broadcaster alice = Host("Alice");
             Until(() => Game.Screen().Contains("text host list: Alice"));
             Assert.DoesNotContain("button next host", Game.Screen());
@@ -106,11 +110,10 @@ namespace Tests
         [Fact]
         public void OnlineLobbyRetriesAnEmptyRoomListThenJoinsTheRoomADedicatedHostRegistered()
         {
-            var server = Serve();
-            int fetches = 0;
-            server.Log = line => { if (line.Contains("get_rooms")) fetches++; };
-            try
+            WithServer(server =>
             {
+                int fetches = 0;
+                server.Log = line => { if (line.Contains("get_rooms")) fetches++; };
                 OnlineLobby();
                 Game.Run("click find room");
                 Until(() => Game.Screen().Contains("text room status: No rooms found. Please try again"), 20);
@@ -128,15 +131,13 @@ namespace Tests
                 Assert.Equal("127.0.0.1:7790", NetworkManager.ClientAttempts[0]);
                 Assert.True(LobbyManager.isDedicatedServerClient);
                 Assert.Contains("text loading message: Joining room.", Game.Screen());
-            }
-            finally { Stop(server); }
+            });
         }
 
         [Fact]
         public void TicketStoreShowsTicketsRewardsAVideoAndRefusesAnUnpaidPurchase()
         {
-            var server = Serve();
-            try
+            WithServer(server =>
             {
                 OnlineLobby();
                 string pid = PlayerPrefs.GetString("playerId");
@@ -158,15 +159,13 @@ namespace Tests
                 Until(() => Game.Screen().Contains("text store tickets: YOU HAVE 26 x"), 20);
                 Game.Run("back\nwait 0.4");
                 Assert.DoesNotContain("button close store", Game.Screen());
-            }
-            finally { Stop(server); }
+            });
         }
 
         [Fact]
         public void AdTimerCountsDownTheServersWaitThenOffersTheAd()
         {
-            var server = Serve();
-            try
+            WithServer(server =>
             {
                 OnlineLobby();
                 server.SetLastAd(PlayerPrefs.GetString("playerId"), DateTime.UtcNow.AddSeconds(-100));
@@ -176,15 +175,13 @@ namespace Tests
                 Game.Run("wait 21");
                 Assert.Contains("button watch ad", Game.Screen());
                 Assert.DoesNotContain("ad timer text", Game.Screen());
-            }
-            finally { Stop(server); }
+            });
         }
 
         [Fact]
         public void AFriendsReferralCodeGivesFiveTickets()
         {
-            var server = Serve();
-            try
+            WithServer(server =>
             {
                 OnlineLobby(splash: true);
                 VoxelBusters.NativePlugins.NPBinding.GameServices.LocalUser.Authenticate(null);
@@ -198,15 +195,13 @@ namespace Tests
                 Game.Run("type referral code playeralice");
                 Until(() => server.Tickets("bob-pid-5678") == 5);
                 Assert.Contains("Code applied successfully.You have received +5 tickets", Game.Screen());
-            }
-            finally { Stop(server); }
+            });
         }
 
         [Fact]
         public void ReferralRepliesAndMistakesAreShown()
         {
-            var server = Serve();
-            try
+            WithServer(server =>
             {
                 OnlineLobby(splash: true);
                 PlayerPrefs.SetString("playerId", "carl-pid-0001");
@@ -233,8 +228,7 @@ namespace Tests
                 Until(() => Game.Logged("referral marked"));
                 Game.Run("type referral code anything");
                 Until(() => Game.Screen().Contains("Sorry,You are an existing player"));
-            }
-            finally { Stop(server); }
+            });
         }
     }
 }

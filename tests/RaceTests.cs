@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Net;
 using Prototype.NetworkLobby;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -13,9 +12,8 @@ namespace Tests
         /// <summary>Hosts a LAN game of the shortest length (50 obstacles) and readies: the race loads.</summary>
         internal static void HostRace()
         {
-            Game.Start("lobby");
-            PelbeVik.Broadcaster.BroadcastAddress = IPAddress.Loopback;
-            Game.Run("wait 0.5\nclick race options\nslide race length 1\nclick host\nwait 0.5\nclick tap to continue\nwait 0.1");
+            LobbyTests.LanLobby();
+            Game.Run("wait 0.4\nclick race options\nslide race length 1\nclick host\nwait 0.5\nclick tap to continue\nwait 0.1");
             Assert.Equal("mul_main", Game.Scene);
         }
 
@@ -123,8 +121,7 @@ namespace Tests
         [Fact]
         public void OnlyTheWinnerOfAnOnlineRaceGetsTicketsAndTwoInABigRace()
         {
-            var server = LobbyTests.Serve();
-            try
+            LobbyTests.WithServer(server =>
             {
                 HostRace();
                 Game.Run("wait 3.5");
@@ -144,8 +141,7 @@ namespace Tests
                 registry.setLocalRank(1);
                 LobbyTests.Until(() => server.TicketLog().Count == 2);
                 Assert.Equal(3, server.Tickets(PlayerPrefs.GetString("playerId")));
-            }
-            finally { LobbyTests.Stop(server); }
+            });
         }
     }
 }
