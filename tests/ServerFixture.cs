@@ -8,7 +8,7 @@ namespace Tests
     public sealed class ServerFixture : IDisposable
     {
         public readonly GameServer.Server Server = new GameServer.Server();
-        readonly HttpClient http = new HttpClient();
+        readonly HttpClient http = new HttpClient(new HttpClientHandler { UseProxy = false });
         readonly int port;
         public string Proxy => "http://127.0.0.1:" + port;
 

@@ -6,13 +6,15 @@ using Xunit;
 
 namespace Tests
 {
-    public class ServicesTests : IClassFixture<ServerFixture>, IDisposable
+    public class ServicesTests : IDisposable
     {
-        readonly ServerFixture server;
+        readonly ServerFixture server = new ServerFixture();
 
-        public ServicesTests(ServerFixture server) { this.server = server; }
-
-        public void Dispose() => Environment.SetEnvironmentVariable("GAME_PLAYER_ID", null);
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("GAME_PLAYER_ID", null);
+            server.Dispose();
+        }
 
         static player_mover MainAs(string playerId, params (string, object)[] prefs)
         {
@@ -189,6 +191,27 @@ namespace Tests
             Assert.Equal("You earned 10 tickets", Game.Text("reward news"));
             Assert.Equal(10, server.Server.Tickets("referrer"));
             Assert.Equal("YAY! You've got 0 REWARDS", Game.Text("rewards heading"));
+        }
+
+        [Fact]
+        public void AFriendsThemeCodeRegistersANewPlayerAndRewardsTheFriend()
+        {
+            server.Post("/slmp/init_player.php", ("PASS", "YOUR_SERVER_PASSWORD"), ("PLAYER_ID", "theme-friend"), ("NAME", "F"));
+            server.Post("/slmp/save_referral_code.php", ("PASS", "YOUR_SERVER_PASS"), ("RCODE", "themecode"), ("PLAYER_ID", "theme-friend"));
+            MainAs("theme-newcomer");
+            Game.Run("click Refer a friend\ntype friend code nosuchcode\nwait 0.2");
+            Assert.Equal("INVALID CODE!.Please make sure that you have entered the correct code", Game.Text("loading message"));
+            Game.Run("wait 3\ntype friend code themecode\nwait 0.2");
+            Assert.StartsWith("Code applied successfully.", Game.Text("loading message"));
+            Assert.Equal(5, server.Server.Tickets("theme-newcomer"));
+            Assert.Equal("1", server.Post("/slmp/get_refers.php", ("PASS", "REFERRAL_PASS_PLACEHOLDER"), ("PLAYER_ID", "theme-friend")));
+            Game.Run("wait 3\ntype friend code themecode\nwait 0.2");
+            Assert.Equal("Sorry,You are an existing player", Game.Text("loading message"));
+
+            MainAs("theme-veteran", ("total", 600));
+            Game.Run("click Refer a friend\ntype friend code themecode\nwait 0.2");
+            Assert.Equal("Sorry,You are an existing player", Game.Text("loading message"));
+            Assert.Equal(0, server.Server.Tickets("theme-veteran"));
         }
     }
 }

@@ -219,6 +219,9 @@ namespace GameHost
             displayer.GetComponent<Button>().onClick.AddListener(displayer.InflateThemes);
             tm.referalScreen = Build.Go("refer a friend", ui, false);
             Build.Text("refer text", tm.referalScreen, "Invite a friend to earn a reward");
+            Build.Button("Refer a friend", menuHUD, tm.showReferalScreen);
+            Build.Button("Refer", tm.referalScreen, () => ReferralManager._instance.ReferFriend());
+            Build.Add<InputField>("friend code", tm.referalScreen).onEndEdit.AddListener(code => ReferralManager._instance.tryRegisterPlayerAndStart(code));
             Build.Button("Close refer", tm.referalScreen, () => tm.referalScreen.SetActive(false));
 
             Modes(game, ui, menuHUD, pm, sub, deathPoint, reverse);

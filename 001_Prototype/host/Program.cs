@@ -72,6 +72,7 @@ namespace GameHost
                 case "answer":
                     if (!VoxelBusters.NativePlugins.NPBinding.UI.Answer(arg)) Debug.Log("no open dialog has a button " + arg);
                     break;
+                case "slide": Slide(arg); break;
                 case "back": Input.PressBack(); EngineHost.Frame(); break;
                 case "screen": EngineHost.Output?.Invoke(Screen()); break;
                 default: Debug.Log("unknown command: " + parts[0]); break;
@@ -95,14 +96,29 @@ namespace GameHost
             else Debug.Log("no active button " + name);
         }
 
-        /// <summary>Types into the named input field ("type NAME TEXT"; NAME is one word) and ends the edit.</summary>
+        /// <summary>The active T whose object's name starts the argument (names may have spaces), and the rest.</summary>
+        static (T, string) Named<T>(string arg) where T : Component
+        {
+            T c = Active().Select(g => g.GetComponent<T>()).Where(x => x != null && (arg == x.name || arg.StartsWith(x.name + " ")))
+                .OrderByDescending(x => x.name.Length).FirstOrDefault();
+            return (c, c == null ? "" : arg.Substring(c.name.Length).Trim());
+        }
+
+        /// <summary>"NAME TEXT": types the text into the active input field and ends the edit.</summary>
         static void Type(string arg)
         {
-            string[] p = arg.Split(' ', 2);
-            InputField f = Active().Where(g => g.name == p[0]).Select(g => g.GetComponent<InputField>()).FirstOrDefault(x => x != null);
-            if (f == null) { Debug.Log("no active input field " + p[0]); return; }
-            f.text = p.Length > 1 ? p[1] : "";
-            f.onEndEdit.Invoke(f.text);
+            (InputField f, string text) = Named<InputField>(arg);
+            if (f == null) { Debug.Log("no active input field " + arg); return; }
+            f.text = text;
+            f.onEndEdit.Invoke(text);
+        }
+
+        /// <summary>"NAME VALUE": moves the active slider to the value.</summary>
+        static void Slide(string arg)
+        {
+            (Slider s, string value) = Named<Slider>(arg);
+            if (s == null) Debug.Log("no active slider " + arg);
+            else s.value = Seconds(value);
         }
 
         /// <summary>The scene name, each active non-empty text and each active button.</summary>

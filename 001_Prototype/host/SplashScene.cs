@@ -1,5 +1,6 @@
 // Scene 0, "splash": the tip, the splash screens, the fade (tera) and the splash component that
-// sets the theme, runs the trial check and loads the main scene.
+// sets the theme, runs the trial check and loads the main scene; and the managers kept for the
+// rest of the run.
 using System;
 using System.IO;
 using UnityEngine;
@@ -66,6 +67,10 @@ namespace GameHost
             audio.mulMenuMusic = new AudioClip("multiplayer menu music");
             audio.ticketIncrement = new AudioClip("ticket tick");
             m.AddComponent<BackBinder>();
+
+            var referral = m.AddComponent<ReferralManager>();
+            referral.currentGameData = Assets.GameData;
+            referral.referralMessage = "Race me in multiplayer! My referral code: ";
         }
     }
 }
