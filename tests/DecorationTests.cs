@@ -81,6 +81,20 @@ namespace Tests
         }
 
         [Fact]
+        public void TheLobbysWaveCrossesTheScreenAgainAndAgainInThemeColours()
+        {
+            LobbyTests.LanLobby();
+            var wave = Game.Find<WaveMover>();
+            Assert.Contains(wave.selfBody.GetComponent<SpriteRenderer>().sprite.name, GameHost.Themes.All.Select(t => t.name + " player"));
+            float start = wave.transform.position.x;
+            Game.Run("wait 3.5");
+            Assert.True(wave.transform.position.x > start);
+            Game.Run("wait 8");
+            Assert.True(wave.selfBody.GetComponent<TrailRenderer>().clears >= 1);
+            Assert.InRange(wave.transform.position.x, wave.leftEdge.position.x, wave.rightEdge.position.x);
+        }
+
+        [Fact]
         public void LevelMathAndVisibilityRules()
         {
             Assert.Equal(2, SLUtils.getEffectiveRank(250));
