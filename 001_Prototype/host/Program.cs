@@ -53,8 +53,17 @@ namespace GameHost
             return 0;
         }
 
-        /// <summary>Runs one command line; what it prints goes to Debug's output.</summary>
+        /// <summary>
+        /// Runs one command line; what it prints goes to Debug's output. An exception in the game's
+        /// handlers is logged and the game goes on, as the engine does.
+        /// </summary>
         public static void Execute(string line)
+        {
+            try { Run(line); }
+            catch (Exception e) { Debug.LogError($"{e.GetType().Name}: {e.Message}\n{e.StackTrace}"); }
+        }
+
+        static void Run(string line)
         {
             string[] parts = line.Trim().Split(' ', 2);
             string arg = parts.Length > 1 ? parts[1].Trim() : "";
