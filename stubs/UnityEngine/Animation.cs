@@ -55,8 +55,6 @@ namespace UnityEngine
 
         public bool IsPlaying(string name) => Current() == name;
         public bool isPlaying => Current() != null;
-        /// <summary>The clip playing now, or the last one started.</summary>
-        public string lastPlayed => playing;
     }
 
     public class Animator : Behaviour

@@ -93,7 +93,6 @@ namespace UnityEngine.Networking
         public uint syncVarDirtyBits { get; private set; }
 
         public void SetDirtyBit(uint dirtyBit) => syncVarDirtyBits |= dirtyBit;
-        public void ClearAllDirtyBits() => syncVarDirtyBits = 0;
 
         protected void SetSyncVar<T>(T value, ref T fieldValue, uint dirtyBit)
         {
@@ -222,7 +221,6 @@ namespace UnityEngine.Networking
         public bool readyToBegin;
 
         public void SendReadyToBeginMessage() => SetReady(true);
-        public void SendNotReadyToBeginMessage() => SetReady(false);
 
         void SetReady(bool ready)
         {
