@@ -44,7 +44,7 @@ namespace Tests
             var slai = pm.player.GetComponent<SLAI>();
             var scanner = pm.player.GetComponentInChildren<SLAIScanner>();
             Game.Run("wait 0.1");
-            Assert.False(slai.isAboutToHit || slai.leftHit);
+            Assert.False(slai.isAboutToHit || slai.leftHit || scanner.ScannerHit);
 
             GameObject capsule = SpawnManager._instance.pickupCapsule();
             capsule.transform.position = pm.player.transform.position + new Vector3(0, -0.1f, 0);
@@ -61,6 +61,10 @@ namespace Tests
             Game.Run("wait 0.1");
             Assert.True(scanner.ScannerHit);
             Assert.False(slai.isAboutToHit);
+
+            pm.player.transform.position += new Vector3(-2f, 0, 0);
+            Game.Run("wait 0.1");
+            Assert.True(slai.leftZone);
         }
 
         [Fact]

@@ -126,12 +126,14 @@ namespace Tests
             GameServer.Server server = fixture.Server;
             OnlineLobby();
             string pid = PlayerPrefs.GetString("playerId");
+            Assert.Equal("YOU HAVE 0 x", Game.Text("tickets"));
             Game.Run("click ticket store");
             Until(() => Game.Screen().Contains("button watch ad"));
             Assert.Contains("text store tickets: YOU HAVE 0 x", Game.Screen());
 
             Game.Run("click watch ad");
             Until(() => server.Tickets(pid) == 1 && Game.Screen().Contains("text ad timer text: 01:5"));
+            Until(() => Game.Text("tickets") == "YOU HAVE 1 x");
             Assert.Contains(pid + " 1 1", server.TicketLog());
             Assert.DoesNotContain("button watch ad", Game.Screen());
 

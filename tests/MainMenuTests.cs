@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -95,6 +96,8 @@ namespace Tests
             Assert.Equal(GameHost.Themes.All[2].wallColor, Game.Object("left wall").GetComponent<SpriteRenderer>().color);
             Game.Run("click Close themes");
             Assert.Equal(BackBinder.UIState.MAIN, BackBinder._instance.state);
+            Game.Run("click Settings");
+            Assert.DoesNotContain(GameHost.Themes.All[2].trailColor, Enumerable.Range(1, 7).Select(i => Game.Object("ring " + i).GetComponent<Image>().color));
         }
 
         [Fact]

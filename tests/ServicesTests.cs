@@ -34,6 +34,10 @@ namespace Tests
             Assert.True(Game.Logged("[achievements] " + GSC.AC_FIRSTPLAY + " 100%"));
             Assert.True(Game.Logged(GSC.SINELINE_LEADERBOARD + " " + PlayerPrefs.GetInt("highscore")));
 
+            PlayerPrefs.SetFloat("dash500_best", 1000);
+            Game.Run("click Restart\nwait 0.1\nclick Restore scores");
+            Assert.Equal(1000f, PlayerPrefs.GetFloat("dash500_best"));
+
             NPBinding.GameServices.ReportScoreWithGlobalID(GSC.SINELINE_DASH500_LEADERBOARD, 24500, null);
             int best = PlayerPrefs.GetInt("highscore");
             PlayerPrefs.SetInt("highscore", 0);
@@ -94,7 +98,10 @@ namespace Tests
         public void GifIsRecordedProcessedAndSharedAfterTheRun()
         {
             Game.MainMenu();
-            Game.Run("click GIF");
+            Game.Run("click Play\nhold 1\nwait 5\nclick Facebook\nclick Share");
+            string blank = Path.Combine(Application.persistentDataPath, "default_share_gif.gif");
+            Assert.True(File.Exists(blank) && Game.Logged("file://" + blank) && !Game.Logged("file doesnt exists"));
+            Game.Run("click Restart\nwait 0.5\nclick GIF");
             Assert.Equal(1, PlayerPrefs.GetInt("enable gif"));
             Assert.Equal("GIF Recording\nEnabled", Game.Object("gif setting").GetComponent<TMPro.TMP_Text>().text);
             Game.Run("click Play\nhold 1\nwait 5\nclick Restart\nwait 0.5\nclick Play\nhold 1\nwait 5");

@@ -25,6 +25,7 @@ namespace GameHost
             tip.AddComponent<TMPro.TextMeshPro>();
             GameObject tera = Build.Go("tera", root);
             Build.Clips(tera, 0.3f, "fade in");
+            tera.AddComponent<Tera>();
 
             var s = root.AddComponent<splash>();
             s.tip_txt = tip;

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using TMPro;
 using Prototype.NetworkLobby;
@@ -21,6 +22,14 @@ public class OnlinePanelManager : MonoBehaviour
     public void enablePanel()
     {
         panel.SetActive(true);
+        StartCoroutine(showFetchedTickets());
+    }
+
+    /// <summary>The store fetches the ticket count; the panel copies it once it is there.</summary>
+    IEnumerator showFetchedTickets()
+    {
+        TicketStoreManager._instance.getTickets();
+        yield return new WaitUntil(() => TicketStoreManager._instance.ticketInfoText.text != "");
         initTexts();
     }
 

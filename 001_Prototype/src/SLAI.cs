@@ -178,7 +178,7 @@ public partial class SLAI : MonoBehaviour
         {
             rightZone = true;
         }
-        else if (sub.position.x < -1f)
+        else if (player.position.x < -1f)
         {
             leftZone = true;
         }

@@ -28,7 +28,7 @@ public class SLAIScanner : MonoBehaviour
     void Update()
     {
 
-        hit = Physics2D.Raycast(transform.position, new Vector2(1, 0)*10, 1 << 9);
+        hit = Physics2D.Raycast(transform.position, new Vector2(1, 0)*10, 10, 1 << 9);
         processHit(hit, Color.red);
         Debug.DrawRay(transform.position, new Vector3(1,0,0)*10, Color.cyan, 0.01f);
 

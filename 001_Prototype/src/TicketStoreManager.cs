@@ -77,7 +77,7 @@ public partial class TicketStoreManager : MonoBehaviour
 
 				yield return new WaitForSeconds (0.02f + delayTween);
 				temp += 1;
-				delayTween += 0.2f / Mathf.Pow((b - temp), 2);
+				delayTween += 0.2f / Mathf.Pow((b - temp + 1), 2);
 			}
 		}
 		OnlinePanelManager._instance.initTexts();
@@ -256,7 +256,7 @@ public partial class TicketStoreManager : MonoBehaviour
 		});
 	}
 
-	void getTickets()
+	public void getTickets()
 	{
 		HtClient.Post (new Uri (ServerURLS.GET_TICKETS), SLUtils.mulBaseRequestForm, r => {
 			if (r.IsSuccessStatusCode) {

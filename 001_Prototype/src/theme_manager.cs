@@ -155,8 +155,8 @@ public partial class theme_manager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Copies the sprite and colours of the first theme with a matching name into currentThemeData
-    /// and saves the name. The name field itself is not copied. An unknown name changes nothing and
+    /// Copies the sprite, colours and name of the first theme with a matching name into currentThemeData
+    /// and saves the name. An unknown name changes nothing and
     /// saves nothing.
     /// </summary>
     public void copyThemeToCurrent(string currentThemeName)
@@ -169,6 +169,7 @@ public partial class theme_manager : MonoBehaviour {
                 currentThemeData.wallColor = t.wallColor;
                 currentThemeData.trailColor = t.trailColor;
                 currentThemeData.camboxColor = t.camboxColor;
+                currentThemeData.themeName = t.name;
                 PlayerPrefs.SetString("current_theme", currentThemeName);
                 break;
             }

@@ -109,6 +109,8 @@ namespace UnityEngine
             internal set { dataFolder = Path.GetFullPath(value); Directory.CreateDirectory(dataFolder); }
         }
         public static string dataPath => Path.Combine(persistentDataPath, "Data");
+        /// <summary>The files bundled with the game: the host's Data folder beside the program.</summary>
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "Data");
 
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
 

@@ -103,7 +103,6 @@ namespace UnityEngine
                     EngineHost.Send(mb, "OnCollisionEnter2D", col);
         }
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, ~0);
 
         /// <summary>The nearest box on the ray within distance whose object's layer is in layerMask.</summary>
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)

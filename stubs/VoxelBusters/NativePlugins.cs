@@ -94,7 +94,8 @@ namespace VoxelBusters.NativePlugins
     public class Leaderboard
     {
         public string GlobalIdentifier { get; internal set; }
-        public long LocalUserScore { get; internal set; }
+        /// <summary>Null on a board where the player has no score.</summary>
+        public long? LocalUserScore { get; internal set; }
     }
 
     public class GameServices
@@ -135,7 +136,7 @@ namespace VoxelBusters.NativePlugins
         }
 
         public Leaderboard CreateLeaderboardWithGlobalID(string id) =>
-            new Leaderboard { GlobalIdentifier = id, LocalUserScore = Load().scores.TryGetValue(id, out long b) ? b : 0 };
+            new Leaderboard { GlobalIdentifier = id, LocalUserScore = Load().scores.TryGetValue(id, out long b) ? b : null };
 
         public void ShowAchievementsUI(Action<string> onCompletion)
         {
