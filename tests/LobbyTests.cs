@@ -44,6 +44,19 @@ namespace Tests
             Game.Run("click Multiplayer\nwait 0.5");
         }
 
+        /// <summary>Another player's lobby player on this server, made as a player joins; its own game
+        /// sends its name, colour and level.</summary>
+        internal static LobbyPlayer Joins(string name, int theme, int level)
+        {
+            LobbyManager lm = LobbyManager.s_Singleton;
+            var player = UnityEngine.Object.Instantiate(lm.lobbyPlayerPrefab.gameObject).GetComponent<LobbyPlayer>();
+            NetworkServer.Spawn(player.gameObject);
+            lm.lobbySlots.Add(player);
+            player.OnClientEnterLobby();
+            player.CmdSetPlayer(name, GameHost.Themes.All[theme].trailColor, level);
+            return player;
+        }
+
         static Broadcaster Host(string name)
         {
             var b = new Broadcaster(name, 1f, Game.Find<TSBroadcast>().port);
@@ -62,9 +75,19 @@ namespace Tests
             alice.stopBroadCaster();
             Until(() => !Game.Screen().Contains("text host list"));
 
+            // The name editor waits for the player's own lobby player.
+            Assert.False(Game.Object("name").activeSelf);
             Game.Run("click host\nwait 0.5\ntype name Bob\nclick race options\nslide race length 3");
             Assert.Equal("Bob", PlayerPrefs.GetString("mulPlayerName"));
             Assert.Equal("Bob", LobbyManager.s_Singleton.lutils.selfLobbyPlayer.playerName);
+            LobbyPlayer rita = Joins("Rita", 1, 3);
+            Assert.Equal("Rita", rita.nameInput.text);
+            Assert.Equal(GameHost.Themes.All[1].playerSprite, rita.playerSpriteImage.sprite);
+            Assert.Equal("3", rita.playerLeveltext.text);
+            GameObject tick = rita.readyButton.transform.GetChild(0).gameObject;
+            Assert.False(tick.activeSelf);
+            rita.SendReadyToBeginMessage();
+            Assert.True(tick.activeSelf);
             Assert.Contains("text race mode: SPRINT", Game.Screen());
             Assert.Equal(200, LobbyManager.s_Singleton.gamePlayerPrefab.GetComponent<NetworkSpawnner>().spawnCount);
             Game.Run("back\nwait 0.1");
@@ -117,6 +140,32 @@ namespace Tests
             Assert.Equal("127.0.0.1:7790", NetworkManager.ClientAttempts[0]);
             Assert.True(LobbyManager.isDedicatedServerClient);
             Assert.Contains("text loading message: Joining room.", Game.Screen());
+        }
+
+        [Fact]
+        public void ADedicatedHostCountsItsPlayersLaysOutTheTrackAndUnlistsItsRoomWhenItStops()
+        {
+            using var fixture = new ServerFixture();
+            GameServer.Server server = fixture.Server;
+            OnlineLobby();
+            LobbyManager lm = LobbyManager.s_Singleton;
+            lm.serverManager.gamePort = 7791;
+            lm.serverManager.startDedicatedhost();
+            Until(() => server.Rooms().Count == 1);
+            lm.OnLobbyServerConnect(new NetworkConnection());
+            Until(() => server.Rooms()[0].NumPlayers == 1);
+
+            Joins("Rita", 1, 3).SendReadyToBeginMessage();
+            Game.Run("wait 1.5");
+            Assert.Equal("mul_main", Game.Scene);
+            Assert.Same(Legend._instance.dsSpawnner, Legend._instance.hostSpawnner);
+            Assert.Equal(lm.gamePlayerPrefab.GetComponent<NetworkSpawnner>().spawnCount, Legend._instance.hostSpawnner.olist.Count);
+            Assert.NotNull(GameObject.FindGameObjectWithTag("jenda"));
+
+            lm.OnLobbyServerDisconnect(new NetworkConnection());
+            Until(() => server.Rooms()[0].NumPlayers == 0);
+            Legend._instance.gotoLobby();
+            Until(() => server.Rooms().Count == 0);
         }
 
         [Fact]

@@ -10,10 +10,13 @@ namespace Tests
     public class RaceTests
     {
         /// <summary>Hosts a LAN game of the shortest length (50 obstacles) and readies: the race loads.</summary>
-        internal static void HostRace()
+        internal static void HostRace(string other = null)
         {
             LobbyTests.LanLobby();
-            Game.Run("wait 0.4\nclick race options\nslide race length 1\nclick host\nwait 0.5\nclick tap to continue\nwait 0.1");
+            Game.Run("wait 0.4\nclick race options\nslide race length 1\nclick host\nwait 0.5");
+            if (other != null)
+                LobbyTests.Joins(other, 1, 3).SendReadyToBeginMessage();
+            Game.Run("click tap to continue\nwait 0.1");
             Assert.Equal("mul_main", Game.Scene);
         }
 
@@ -41,6 +44,9 @@ namespace Tests
             Assert.Contains("button resume", Game.Screen());
             Game.Run("back\nwait 0.7");
             Assert.DoesNotContain("button resume", Game.Screen());
+            // The time limit outlasts the longest race, which takes about 500 s held to the finish.
+            Game.Run("wait 500");
+            Assert.Equal("mul_main", Game.Scene);
             Game.Run("hold 40\nwait 0.2");
             var mover = Legend._instance.localPlayer.GetComponent<MUL_PlayerMover>();
             Assert.True(mover.finishedRace);
@@ -76,6 +82,8 @@ namespace Tests
             var copy2 = new GameObject("copy 2").AddComponent<NetworkSpawnner>();
             copy2.OnDeserialize(new NetworkReader(changed.ToArray()), false);
             Assert.Equal(host.olist.ToList(), copy2.olist.ToList());
+            // On a client the host racer's copy, whose list changes arrive, places the obstacles.
+            Assert.Same(copy2, Legend._instance.hostSpawnner);
 
             // At "go" the first seven are placed; crossing one recycles it and places the next.
             Game.Run("wait 2");
@@ -88,10 +96,15 @@ namespace Tests
         [Fact]
         public void RemoteRacersGetSticksALeaverGraysOutAndTheBoardRanksByTime()
         {
-            HostRace();
-            Game.Run("wait 0.2");
-            MUL_Player rita = Remote("r1", "Rita", 1), rob = Remote("r2", "Rob", 2);
-            Game.Run("wait 3.5");
+            HostRace("Rita");
+            Game.Run("wait 0.6");
+            // Rita came from the lobby: her racer carries her lobby name and colour.
+            MUL_Player rita = EngineHost.Objects().Select(g => g.GetComponent<MUL_Player>()).Single(p => p != null && !p.isLocalPlayer);
+            Assert.Equal(("Rita", GameHost.Themes.All[1].trailColor), (rita.playerName, rita.trailColor));
+            Assert.Equal("Rita", rita.selftext.GetComponent<TMPro.TextMeshPro>().text);
+            rita.pid = "r1";
+            MUL_Player rob = Remote("r2", "Rob", 2);
+            Game.Run("wait 3.1");
             GameObject[] sticks = RBStickManager._instance.sticks;
             Assert.Equal(new[] { true, true, false, false }, sticks.Select(s => s.activeSelf));
             Assert.Equal(rita.trailColor - new Color(0, 0, 0, 1), sticks[0].GetComponent<Image>().color);
@@ -116,6 +129,11 @@ namespace Tests
             Assert.Contains("text names: Rita / PLAYER_ANDROID / Rob /", screen);
             Assert.Contains("text times: 4.32 / ", screen);
             Assert.EndsWith("left", screen.Split('\n').First(l => l.StartsWith("text times:")).TrimEnd(' ', '/'));
+
+            // A quick restart hosts again and the next race starts at once.
+            Game.Run("click quick restart\nwait 4");
+            Assert.Equal("mul_main", Game.Scene);
+            Assert.Equal(0, PlayerPrefs.GetInt("quick_restart"));
         }
 
         [Fact]

@@ -83,7 +83,7 @@ namespace GameHost
             lutils.hNextButton = Build.Button("next host", panel, null);
             Build.Button("join", panel, mainMenu.OnClickJoin);
             lutils.tapToPlayText = Build.Text("tap to play", panel, "Finding hosts").gameObject;
-            lutils.lobbySelfnameEditor = Build.Add<InputField>("name", panel).gameObject;
+            lutils.lobbySelfnameEditor = Build.Add<InputField>("name", panel, false).gameObject;
             Build.Add<LobbyPlayerList>("players", panel);
             lutils.localLobbyPlayerJoinButton = Build.Button("tap to continue", panel, lutils.proceedJoin).gameObject;
             Build.Text("label", lutils.localLobbyPlayerJoinButton, "TAP TO CONTINUE");

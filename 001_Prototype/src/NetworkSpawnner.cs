@@ -350,6 +350,8 @@ public partial class NetworkSpawnner : NetworkBehaviour
         if ((num & 1) != 0)
         {
             Unity.GeneratedNetworkCode._ReadStructSyncListPOW_NetworkSpawnner(reader, olist);
+            // Only the host's racer lays out obstacles: on a client, its list is the track.
+            Legend._instance.hostSpawnner = this;
         }
     }
     #endregion

@@ -10,7 +10,8 @@ using Prototype.NetworkLobby;
 public class SeverManager : MonoBehaviour
 {
     public static SeverManager _instance;
-    public int timer = 300;
+    // Twice the average of the longest race (TOUR DE SINE LINE, 15 min), so every race can be finished.
+    public int timer = 1800;
     public float exitTimeAdder;
     public Dictionary<string, float> leftPlayers = new Dictionary<string, float>();
 

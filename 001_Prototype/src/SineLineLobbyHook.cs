@@ -16,6 +16,14 @@ public class SineLineLobbyHook : LobbyHook
 
         player.playerName = lobby.playerName;
         player.trailColor = lobby.playerColor;
+
+        // A dedicated server has no racer of its own: it lays out the track through the first one's spawner.
+        if (LobbyManager.isDedicatedServer && Legend._instance.dsSpawnner == null)
+        {
+            Legend._instance.dsSpawnner = gamePlayer.GetComponent<NetworkSpawnner>();
+            Legend._instance.assignDedicatedServersSpawnList();
+            Legend._instance.dsSpawnner.startSpawn();
+        }
     }
 
 }

@@ -75,6 +75,12 @@ namespace UnityEngine.Networking
         public static void RegisterBehaviour(string name, int channel) => behaviours[name] = channel;
     }
 
+    /// <summary>A client's connection to the server; none crosses processes here.</summary>
+    public class NetworkConnection
+    {
+        public int connectionId;
+    }
+
     public class NetworkIdentity : Component
     {
         public uint netId { get; internal set; }
@@ -202,7 +208,7 @@ namespace UnityEngine.Networking
             OnStartClient();
         }
 
-        public void StopHost() { bool was = NetworkServer.localClientActive; StopClient(); if (was) StopServer(); }
+        public void StopHost() { StopClient(); StopServer(); }
         public void StopServer() { if (!NetworkServer.active) return; NetworkServer.active = NetworkServer.localClientActive = false; isNetworkActive = NetworkClient.active; NetworkServer.DestroyAll(); OnStopServer(); }
         public void StopClient() { if (!NetworkClient.active) return; NetworkClient.active = false; isNetworkActive = NetworkServer.active; NetworkServer.DestroyAll(); OnStopClient(); }
 
@@ -290,6 +296,9 @@ namespace UnityEngine.Networking
         }
 
         public virtual GameObject OnLobbyServerCreateLobbyPlayer() => null;
+        /// <summary>A client connected to or left the server (no client connects across processes here).</summary>
+        public virtual void OnLobbyServerConnect(NetworkConnection conn) { }
+        public virtual void OnLobbyServerDisconnect(NetworkConnection conn) { }
         public virtual void OnLobbyServerPlayersReady() => ServerChangeScene(playScene);
         public virtual bool OnLobbyServerSceneLoadedForPlayer(GameObject lobbyPlayer, GameObject gamePlayer) => true;
         public virtual void OnLobbyClientEnter() { }

@@ -42,6 +42,18 @@ namespace Prototype.NetworkLobby
                 oPManager.enablePanel();
             else
                 tsb.startReceiver();
+            // A quick restart from the race: the next race, joined the way the last one was.
+            if (PlayerPrefs.GetInt("quick_restart") == 1)
+            {
+                PlayerPrefs.SetInt("quick_restart", 0);
+                if (isInOnlineMode)
+                    oPManager.findRoom();
+                else
+                {
+                    StartHost();
+                    lutils.proceedJoin();
+                }
+            }
         }
 
         /// <summary>
@@ -61,6 +73,26 @@ namespace Prototype.NetworkLobby
             base.OnStartHost();
             lutils.toggleHostActiveBox(true);
             tsb.startBroadcaster(PlayerPrefs.GetString("mulPlayerName"));
+        }
+
+        /// <summary>A dedicated host counts each player into its room as they connect, and out as they leave.</summary>
+        public override void OnLobbyServerConnect(NetworkConnection conn)
+        {
+            if (isDedicatedServer)
+                serverManager.updateCurrentRoomPlayers(1);
+        }
+
+        public override void OnLobbyServerDisconnect(NetworkConnection conn)
+        {
+            if (isDedicatedServer)
+                serverManager.updateCurrentRoomPlayers(-1);
+        }
+
+        /// <summary>A dedicated host's room leaves the list when it stops.</summary>
+        public override void OnStopServer()
+        {
+            if (isDedicatedServer)
+                serverManager.UnRegisterCurrentRoom();
         }
 
         public override void OnLobbyServerPlayersReady()
