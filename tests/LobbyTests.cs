@@ -27,11 +27,12 @@ namespace Tests
 
         /// <summary>The lobby as the main menu opens it after the online checks, for the player the
         /// base request form names.</summary>
-        internal static void OnlineLobby()
+        internal static void OnlineLobby(int quickRestart = 0)
         {
             Game.MainMenu();
             PlayerPrefs.SetString("playerId", SLUtils.mulRequestBase["PLAYER_ID"]);
             PlayerPrefs.SetInt("show online panel", 1);
+            PlayerPrefs.SetInt("quick_restart", quickRestart);
             EngineHost.LoadScene("lobby");
             Game.Run("wait 0.6");
         }
@@ -123,8 +124,8 @@ namespace Tests
             GameServer.Server server = fixture.Server;
             int fetches = 0;
             server.Log = line => { if (line.Contains("get_rooms")) fetches++; };
-            OnlineLobby();
-            Game.Run("click find room");
+            // Back from an online race by quick restart: the lobby finds a room at once.
+            OnlineLobby(1);
             Until(() => Game.Screen().Contains("text room status: No rooms found. Please try again"), 20);
             Assert.Equal(6, fetches);
             Assert.False(OnlinePanelManager._instance.isFindingRoom);
