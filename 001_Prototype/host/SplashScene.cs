@@ -1,7 +1,6 @@
 // Scene 0, "splash": the tip, the splash screens, the fade (tera) and the splash component that
 // sets the theme, runs the trial check and loads the main scene; and the managers kept for the
 // rest of the run.
-using System;
 using System.IO;
 using UnityEngine;
 
@@ -56,7 +55,7 @@ namespace GameHost
             m.AddComponent<GameServicesManager>();
             var saver = m.AddComponent<PlayerPrefSaver>();
             saver.PPHead = ScriptableObject.CreateInstance<PPList>();
-            JsonUtility.FromJsonOverwrite(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "registered_prefs.json")), saver.PPHead);
+            JsonUtility.FromJsonOverwrite(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "registered_prefs.json")), saver.PPHead);
 
             m.AddComponent<AdManager>();
             var audio = m.AddComponent<AudioManager>();

@@ -76,10 +76,7 @@ namespace UnityEngine.Networking
     }
 
     /// <summary>A client's connection to the server; none crosses processes here.</summary>
-    public class NetworkConnection
-    {
-        public int connectionId;
-    }
+    public class NetworkConnection { }
 
     public class NetworkIdentity : Component
     {
