@@ -22,6 +22,7 @@ namespace PelbeVik
         IPEndPoint iep;
         byte[] data;
         bool shallSend = false;
+        int run;
 
 
         public delegate void toggleBroadCast();
@@ -40,11 +41,17 @@ namespace PelbeVik
 
         public IEnumerator startBroadCaster()
         {
-            // Guards against a second coroutine sending on the same socket in parallel.
+            // Guards against a second coroutine sending on the same socket in parallel; a loop
+            // stopped but still waiting ends when it sees that a later start has taken over.
             if (shallSend) yield break;
             shallSend = true;
+            int thisRun = ++run;
+            if (sock == null) {
+                sock = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                sock.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, 1);
+            }
             onStartBroadCastEvent?.Invoke();
-            while (shallSend) {
+            while (shallSend && thisRun == run) {
                 sock.SendTo(data, iep);
                 // The first send happens at once; later sends wait rate seconds, e.g. rate 2 gives
                 // sends at 0, 2, 4 s.
@@ -59,6 +66,9 @@ namespace PelbeVik
             shallSend = false;
             byte[] data = Encoding.ASCII.GetBytes("STOP");
             sock.SendTo(data, iep);
+            // The socket is released; a later start opens a new one.
+            sock.Close();
+            sock = null;
         }
     }
 }

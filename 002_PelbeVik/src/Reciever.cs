@@ -20,6 +20,7 @@ namespace PelbeVik
 
         public float receiveInterval = 4;
         public bool shallReceive=false;
+        int run;
         public event receive onRecieveData;
         public event toggleReceive onStartRecieveEvent;
         public event toggleReceive onStopRecieveEvent;
@@ -37,9 +38,15 @@ namespace PelbeVik
        public IEnumerator startReciever()
         {
             if (shallReceive) yield break;
+            if (sock == null) {
+                sock = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                sock.Bind(iep);
+            }
             onStartRecieveEvent?.Invoke();
             shallReceive = true;
-            while (shallReceive) {
+            // A loop stopped but still waiting ends when it sees that a later start has taken over.
+            int thisRun = ++run;
+            while (shallReceive && thisRun == run) {
                 byte[] data = new byte[1024];
                 // Checking Available keeps ReceiveFrom from blocking the Unity main thread.
                 if (sock.Available > 0) {
@@ -55,6 +62,9 @@ namespace PelbeVik
         public void stopReciever() {
             if (!shallReceive) return;
             shallReceive = false;
+            // Frees the port; a later start binds a new socket to it.
+            sock.Close();
+            sock = null;
            onStopRecieveEvent?.Invoke();
 
         }

@@ -16,7 +16,7 @@ namespace Prototype.NetworkLobby
         public float sendInterval = 1f, receiveInterval = 0.25f;
         public string currentAddr = string.Empty;
 
-        // One receiver for the whole run: its socket stays bound to the port.
+        // One receiver for the whole run: its socket is bound to the port while it receives.
         static Reciever reciever;
         Broadcaster broadcaster;
         readonly List<string> hosts = new List<string>();
