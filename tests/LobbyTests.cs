@@ -81,6 +81,12 @@ namespace Tests
             Game.Run("click host\nwait 0.5\ntype name Bob\nclick race options\nslide race length 3");
             Assert.Equal("Bob", PlayerPrefs.GetString("mulPlayerName"));
             Assert.Equal("Bob", LobbyManager.s_Singleton.lutils.selfLobbyPlayer.playerName);
+            // A ready player who is gone still holds a slot ahead of her; the lobby passes over it.
+            var gone = UnityEngine.Object.Instantiate(LobbyManager.s_Singleton.lobbyPlayerPrefab.gameObject).GetComponent<LobbyPlayer>();
+            gone.readyFlag = true;
+            UnityEngine.Object.Destroy(gone.gameObject);
+            Game.Run("wait 0.1");
+            LobbyPlayerList._instance._players.Insert(0, gone);
             LobbyPlayer rita = Joins("Rita", 1, 3);
             Assert.Equal("Rita", rita.nameInput.text);
             Assert.Equal(GameHost.Themes.All[1].playerSprite, rita.playerSpriteImage.sprite);
@@ -211,6 +217,13 @@ namespace Tests
             Game.Run("wait 21");
             Assert.Contains("button watch ad", Game.Screen());
             Assert.DoesNotContain("ad timer text", Game.Screen());
+
+            // The server has had an ad since (on another device): the wait starts again, and the
+            // loading screen goes.
+            server.SetLastAd(PlayerPrefs.GetString("playerId"), DateTime.UtcNow.AddSeconds(-10));
+            Game.Run("click watch ad");
+            Until(() => Game.Screen().Contains("text ad timer text: 01:4"));
+            Assert.DoesNotContain("text loading message", Game.Screen());
         }
 
         [Fact]
@@ -219,8 +232,13 @@ namespace Tests
             using var fixture = new ServerFixture();
             GameServer.Server server = fixture.Server;
             OnlineLobby();
-            PlayerPrefs.SetString("playerId", "alice-pid-1234");
+            // Not signed in: no code is made and nothing is shared.
+            PlayerPrefs.SetString("playerId", "");
             Game.Run("wait 0.1\nclick refer friend");
+            Assert.True(Game.Logged("Please Login into google play games"));
+            Assert.False(Game.Logged("[share]"));
+            PlayerPrefs.SetString("playerId", "alice-pid-1234");
+            Game.Run("answer OK\nclick refer friend");
             Until(() => Game.Logged("referral code updated"));
             Assert.Equal("playeralice", PlayerPrefs.GetString("ReferralCode"));
             Assert.True(Game.Logged("playeralice"));

@@ -137,7 +137,7 @@ namespace Tests
         }
 
         [Fact]
-        public void OnlyTheWinnerOfAnOnlineRaceGetsTicketsAndTwoInABigRace()
+        public void OnlineRaceTicketsGoToTheWinnerAndInABigRaceToTheRunnerUpToo()
         {
             using var fixture = new ServerFixture();
             GameServer.Server server = fixture.Server;
@@ -159,6 +159,10 @@ namespace Tests
             registry.setLocalRank(1);
             LobbyTests.Until(() => server.TicketLog().Count == 2);
             Assert.Equal(3, server.Tickets(PlayerPrefs.GetString("playerId")));
+            registry.isTicketChangePlayed = false;
+            registry.setLocalRank(2);
+            LobbyTests.Until(() => server.TicketLog().Count == 3);
+            Assert.Equal(4, server.Tickets(PlayerPrefs.GetString("playerId")));
         }
     }
 }

@@ -69,6 +69,8 @@ namespace Tests
             Assert.False(pm.selfSprite.GetComponent<SpriteRenderer>().enabled);
             Game.Run("wait 2");
             Assert.Equal(1, PlayerPrefs.GetInt("gamesplayed"));
+            // Game over frees every pooled obstacle, the capsules too.
+            Assert.All(SpawnManager._instance.capsules, c => Assert.False(c.activeSelf));
         }
 
         [Fact]
@@ -145,6 +147,8 @@ namespace Tests
             Assert.True(player_mover.gameover);
             Assert.Equal(Mathf.RoundToInt(pm.score), PlayerPrefs.GetInt("hardcore_best"));
             Assert.Equal(0, PlayerPrefs.GetInt("highscore"));
+            Assert.Contains($"\"{GSC.HARDCORE_LEADERBOARD}\":{PlayerPrefs.GetInt("hardcore_best")}", Achievements);
+            Assert.DoesNotContain(GSC.SINELINE_STREAK_LEADERBOARD, Achievements);
         }
 
         [Fact]

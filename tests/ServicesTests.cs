@@ -34,9 +34,13 @@ namespace Tests
             Assert.True(Game.Logged("[achievements] " + GSC.AC_FIRSTPLAY + " 100%"));
             Assert.True(Game.Logged(GSC.SINELINE_LEADERBOARD + " " + PlayerPrefs.GetInt("highscore")));
 
+            // The dash 500 board has no score of this player: it is passed over, and the boards
+            // after it are still restored.
             PlayerPrefs.SetFloat("dash500_best", 1000);
+            NPBinding.GameServices.ReportScoreWithGlobalID(GSC.SINELINE_TIMEMODE_LEADERBOARD, 640, null);
             Game.Run("click Restart\nwait 0.1\nclick Restore scores");
             Assert.Equal(1000f, PlayerPrefs.GetFloat("dash500_best"));
+            Assert.Equal(640, PlayerPrefs.GetInt("time attack highscore"));
 
             NPBinding.GameServices.ReportScoreWithGlobalID(GSC.SINELINE_DASH500_LEADERBOARD, 24500, null);
             int best = PlayerPrefs.GetInt("highscore");
@@ -151,7 +155,12 @@ namespace Tests
         public void BackupUploadsRegisteredPrefsAndRestoreAppliesOnlyThoseThenQuits()
         {
             MainAs("backup-player", ("highscore", 777), ("tipnumber", 3));
-            Game.Run("click Settings\nclick Restore\nwait 1");
+            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:1");
+            try { Game.Run("click Settings\nclick Restore\nwait 1"); }
+            finally { Environment.SetEnvironmentVariable("http_proxy", server.Proxy); }
+            Assert.True(Game.Logged("[dialog] Info: Could not fetch backup"));
+            Assert.False(Game.Object("loading screen").activeSelf);
+            Game.Run("answer Cancel\nclick Restore\nwait 1");
             Assert.True(Game.Logged("[dialog] Info: No backup found"));
             Game.Run("answer Cancel\nclick Backup\nwait 1");
             Assert.True(Game.Logged("BackUp success"));

@@ -27,6 +27,7 @@ public static class GSC
     public const string SINELINE_TIMEMODE_LEADERBOARD = "leaderboard_time_attack";
     public const string SINELINE_DASH500_LEADERBOARD = "leaderboard_dash_500";
     public const string SINELINE_STREAK_LEADERBOARD = "leaderboard_streak";
+    public const string HARDCORE_LEADERBOARD = "leaderboard_hardcore";
     public const string SINELINE_MOST_NEARMISSES_LEADERBOARD = "leaderboard_most_nearmisses";
     public const string SINELINE_MOST_STREAKS_LEADERBOARD = "leaderboard_most_streaks";
 }

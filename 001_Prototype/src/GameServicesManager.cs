@@ -213,22 +213,27 @@ public void RestoreScores()
     {
 
         VoxelBusters.NativePlugins.Leaderboard loadedLeaderBoard = NPBinding.GameServices.CreateLeaderboardWithGlobalID(GSC.SINELINE_LEADERBOARD);
-        // int.Parse throws if a score is beyond the int range; the keys after that one are then
-        // not restored.
-        PlayerPrefs.SetInt("highscore", int.Parse(loadedLeaderBoard.LocalUserScore.ToString()));
+        // A board where the player has no score is skipped. int.Parse throws if a score is beyond
+        // the int range; the keys after that one are then not restored.
+        if (loadedLeaderBoard.LocalUserScore != null)
+            PlayerPrefs.SetInt("highscore", int.Parse(loadedLeaderBoard.LocalUserScore.ToString()));
 
         loadedLeaderBoard = NPBinding.GameServices.CreateLeaderboardWithGlobalID(GSC.SINELINE_MOST_NEARMISSES_LEADERBOARD);
-        PlayerPrefs.SetInt("highestnearmiss", int.Parse(loadedLeaderBoard.LocalUserScore.ToString()));
+        if (loadedLeaderBoard.LocalUserScore != null)
+            PlayerPrefs.SetInt("highestnearmiss", int.Parse(loadedLeaderBoard.LocalUserScore.ToString()));
 
         loadedLeaderBoard = NPBinding.GameServices.CreateLeaderboardWithGlobalID(GSC.SINELINE_MOST_STREAKS_LEADERBOARD);
-        PlayerPrefs.SetInt("higheststreak", int.Parse(loadedLeaderBoard.LocalUserScore.ToString()));
+        if (loadedLeaderBoard.LocalUserScore != null)
+            PlayerPrefs.SetInt("higheststreak", int.Parse(loadedLeaderBoard.LocalUserScore.ToString()));
 
 
         loadedLeaderBoard = NPBinding.GameServices.CreateLeaderboardWithGlobalID(GSC.SINELINE_DASH500_LEADERBOARD);
-        PlayerPrefs.SetFloat("dash500_best", int.Parse(loadedLeaderBoard.LocalUserScore.ToString())/1000f); 
+        if (loadedLeaderBoard.LocalUserScore != null)
+            PlayerPrefs.SetFloat("dash500_best", int.Parse(loadedLeaderBoard.LocalUserScore.ToString())/1000f); 
 
         loadedLeaderBoard = NPBinding.GameServices.CreateLeaderboardWithGlobalID(GSC.SINELINE_TIMEMODE_LEADERBOARD);
-        PlayerPrefs.SetInt("time attack highscore", int.Parse(loadedLeaderBoard.LocalUserScore.ToString()));
+        if (loadedLeaderBoard.LocalUserScore != null)
+            PlayerPrefs.SetInt("time attack highscore", int.Parse(loadedLeaderBoard.LocalUserScore.ToString()));
 
     }
 }

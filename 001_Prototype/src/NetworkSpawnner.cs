@@ -101,7 +101,7 @@ public partial class NetworkSpawnner : NetworkBehaviour
                 {
                     // Range(1,3) yields 1 or 2, so each orientation comes up half the time.
                     if (UnityEngine.Random.Range(1, 3) == 1)
-                        g.transform.rotation = new Quaternion(0, 0, 0, 0);
+                        g.transform.rotation = Quaternion.identity;
                     else
                         g.transform.rotation = new Quaternion(0, 0, 180f, 0f);
                 }

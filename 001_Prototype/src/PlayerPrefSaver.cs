@@ -61,7 +61,7 @@ public class PlayerPrefSaver : MonoBehaviour
                 case 1:
                     temp.pName = k.pName;
                     temp.type = k.type;
-                    temp.value = PlayerPrefs.GetFloat(k.pName).ToString();
+                    temp.value = PlayerPrefs.GetFloat(k.pName).ToString(System.Globalization.CultureInfo.InvariantCulture);
                     currentList.PPCol.Add(temp);
                     break;
                 case 2:
@@ -105,16 +105,16 @@ public IEnumerator collectBackup(bool fromGS)
         WWW req = new WWW("http://backup.example/sineline/get_player_data.php", form);
         yield return req;
         Debug.Log(req.text);
-        if (req.text != "NON")
+        if (req.text != "NON" && string.IsNullOrEmpty(req.error))
         {
             Debug.Log("FETCH SUCCESS FROM CLOUD : ");
         }
-        else if (req.text=="NON")
+        else
         {
             LoadingScreen._instance.disableUI();
             if(!fromGS)
             {
-                NPBinding.UI.ShowAlertDialogWithSingleButton("Info", "No backup found", "Cancel", (string k) => { return; });
+                NPBinding.UI.ShowAlertDialogWithSingleButton("Info", req.text == "NON" ? "No backup found" : "Could not fetch backup", "Cancel", (string k) => { return; });
             }
             
             yield break;
@@ -163,7 +163,7 @@ public IEnumerator collectBackup(bool fromGS)
                     PlayerPrefs.SetInt(k.pName, int.Parse( k.value));
                     break;
                 case 1:
-                    PlayerPrefs.SetFloat(k.pName, float.Parse(k.value));
+                    PlayerPrefs.SetFloat(k.pName, float.Parse(k.value, System.Globalization.CultureInfo.InvariantCulture));
                     break;
                 case 2:
                     PlayerPrefs.SetString(k.pName, k.value);

@@ -115,7 +115,9 @@ public class RaceRegistry : MonoBehaviour
 			}
 		}
 		if (leftPlayers.Count > 0) {
-			for (int i = 0; i < leftPlayers.Count && !leftPlayers [i].isRaceFinished; i++) {
+			for (int i = 0; i < leftPlayers.Count; i++) {
+				if (leftPlayers [i].isRaceFinished)
+					continue;
 				Legend._instance.statsNumberColumn.text += ("-" + "\n");
 				Legend._instance.statsNameColumn.text += (leftPlayers [i].name + "\n");
 				Legend._instance.statsTimeColoumn.text += ("left\n");
@@ -150,7 +152,8 @@ public class RaceRegistry : MonoBehaviour
 		Legend._instance.playerFinalRankText.GetComponent<TextMeshProUGUI> ().text = string.Format ("YOU {0}",
 			rp == string.Empty ? "LOSE" : string.Format ("FINISHED {0}{1}", rank, rp));
 		if(!isTicketChangePlayed){
-			if (rank == 1) {
+			// Second place can win tickets too, in a race of more than five players.
+			if (rank <= 2) {
 				StartCoroutine (playWinTickets());
 			} 
 		}

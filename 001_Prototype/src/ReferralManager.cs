@@ -76,6 +76,9 @@ public class ReferralManager : MonoBehaviour {
 	public void ReferFriend () {
 		if(string.IsNullOrEmpty(PlayerPrefs.GetString("ReferralCode"))){
 			saveReferralKey();
+			// Without a sign-in and a player name no code is made, and there is nothing to share.
+			if(string.IsNullOrEmpty(PlayerPrefs.GetString("ReferralCode")))
+				return;
 		}
 		//make share view 
 		var share = new ShareSheet ();

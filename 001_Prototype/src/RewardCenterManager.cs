@@ -336,10 +336,7 @@ public partial class RewardCenterManager : MonoBehaviour
                         if (success)
                         {
                             currentRewards = numberOfRewards;
-                            // Only works if the heading still holds the letter X; once it has been
-                            // replaced, or rewritten by updateRewards, later counts are not shown
-                            // here.
-                            RewardCenterHeading.text = RewardCenterHeading.text.Replace("X", currentRewards.ToString());
+                            RewardCenterHeading.text = string.Format("YAY! You've got {0} REWARDS", currentRewards);
                         }
                         else
                         {

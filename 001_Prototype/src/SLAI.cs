@@ -151,7 +151,7 @@ public partial class SLAI : MonoBehaviour
             // Integer division: 12 casters step 30 degrees, a full 360 per frame, so the same
             // directions repeat every frame. A count that doesn't divide 360 truncates the step,
             // e.g. 7 gives 51.
-            angle += 360/totalCasters;
+            angle = (angle + 360/totalCasters) % 360;
         }
         
         Debug.DrawRay(player.position, new Vector2(-1,0) * sideShootLength, Color.cyan, 0.01f);

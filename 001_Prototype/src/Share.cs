@@ -29,6 +29,7 @@ screenTexture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
 screenTexture.Apply();
 
 byte[] dataToSave = screenTexture.EncodeToPNG();
+Destroy(screenTexture);
 string destination = Path.Combine(Application.persistentDataPath, type + ".png");
 File.WriteAllBytes(destination, dataToSave);
 }
@@ -48,7 +49,7 @@ AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "f
 intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
 intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"),share_message);
 intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), share_subject);
-intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+intentObject.Call<AndroidJavaObject>("setType", "image/png");
 AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
 AndroidJavaObject jChooser = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentObject, "Let Others Know");

@@ -70,6 +70,13 @@ i=0;
 
 			}
 
+i=0;
+	for(i=0;i<capsules.Length;i++)
+			{
+				capsules[i].SetActive(false);
+
+			}
+
 
 }
 

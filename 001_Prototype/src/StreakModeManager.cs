@@ -53,7 +53,7 @@ public partial class StreakModeManager : MonoBehaviour
     {
         yield return new WaitForSeconds(3);
 
-        if (pm.localstreakcount <= 0)
+        if (pm.localstreakcount <= 0 && !calledGameOver)
         {
             KillPlayer();
         }

@@ -164,6 +164,7 @@ public partial class TicketStoreManager : MonoBehaviour
 				}
 				else
 				{
+					Prototype.NetworkLobby.LobbyManager.s_Singleton.disableUI();
 					if(!isTimerRunning)
 					{
 						timerText.gameObject.SetActive(true);
@@ -177,6 +178,8 @@ public partial class TicketStoreManager : MonoBehaviour
 				}
 			} else {
 				Debug.Log ("Error getting ADST");
+				Prototype.NetworkLobby.LobbyManager.s_Singleton.disableUI();
+				watchAdButton.interactable = true;
 			} 
 		});
 

@@ -288,6 +288,6 @@ public partial class TutorialManager : MonoBehaviour
 
     public void DeLightText()
     {
-        tutText.color = Color.Lerp(tutText.color, new Color(1, 1, 1, 1), Time.time);
+        tutText.material.color = Color.Lerp(tutText.material.color, new Color(1, 1, 1, 1), Time.time);
     }
 }

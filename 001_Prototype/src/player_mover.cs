@@ -419,9 +419,8 @@ public partial class player_mover : MonoBehaviour
 			PlayerPrefs.SetInt("ad counter", PlayerPrefs.GetInt("ad counter") + 1);
 
 		}
-		// The scene load happens at once, so the coroutine's wait of 1 second may not finish
-		// before this object is destroyed.
-		StartCoroutine(show_ad());
+		// The scene load destroys this object at once, so the ad waits on the kept AdManager.
+		AdManager._instance.StartCoroutine(show_ad());
 
 		SceneManager.LoadScene("main");
 	}
@@ -697,7 +696,7 @@ public partial class player_mover : MonoBehaviour
 						if (Mathf.RoundToInt(score) > PlayerPrefs.GetInt("hardcore_best"))
 							PlayerPrefs.SetInt("hardcore_best", Mathf.RoundToInt(score));
 
-						GameServicesManager._instance.reportScore(GSC.SINELINE_STREAK_LEADERBOARD, Convert.ToInt64(PlayerPrefs.GetInt("hardcore_best")));
+						GameServicesManager._instance.reportScore(GSC.HARDCORE_LEADERBOARD, Convert.ToInt64(PlayerPrefs.GetInt("hardcore_best")));
 					}
 				}
 				if(PlayerPrefs.GetString("current mode") != "dash500")
@@ -1040,7 +1039,7 @@ public partial class player_mover : MonoBehaviour
 				{
 					if (Random.Range(1, 3) == 1)
 					{
-						o.transform.rotation = new Quaternion(0, 0, 0, 0);
+						o.transform.rotation = Quaternion.identity;
 					}
 					else
 					{

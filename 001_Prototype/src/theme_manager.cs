@@ -63,7 +63,7 @@ public partial class theme_manager : MonoBehaviour {
     public void updateThemeButtons()
     {
         var unlockLevel = 0;
-        if(PlayerPrefs.GetInt("highscore") <= 300)
+        if(PlayerPrefs.GetInt("highscore") < 300)
         {
             themeButtons[2].GetComponent<Image>().sprite = disabledthemes[2];
         }
@@ -91,7 +91,7 @@ public partial class theme_manager : MonoBehaviour {
             unlockLevel += 1;
             themeButtons[3].GetComponent<Image>().sprite = enabledthemes[3];
         }
-        if(PlayerPrefs.GetInt("total") <= 10000)
+        if(PlayerPrefs.GetInt("total") < 10000)
         {
             themeButtons[4].GetComponent<Image>().sprite = disabledthemes[4];
         }
@@ -100,7 +100,7 @@ public partial class theme_manager : MonoBehaviour {
             unlockLevel += 1;
             themeButtons[4].GetComponent<Image>().sprite = enabledthemes[4];
         }
-        if(PlayerPrefs.GetInt("highscore") <= 1000)
+        if(PlayerPrefs.GetInt("highscore") < 1000)
         {
             themeButtons[5].GetComponent<Image>().sprite = disabledthemes[5];
         }
@@ -109,7 +109,7 @@ public partial class theme_manager : MonoBehaviour {
             unlockLevel += 1;
             themeButtons[5].GetComponent<Image>().sprite = enabledthemes[5];
         }
-        if(PlayerPrefs.GetInt("total") <= 25000)
+        if(PlayerPrefs.GetInt("total") < 25000)
         {
             themeButtons[6].GetComponent<Image>().sprite = disabledthemes[6];
         }
@@ -118,7 +118,7 @@ public partial class theme_manager : MonoBehaviour {
             unlockLevel += 1;
             themeButtons[6].GetComponent<Image>().sprite = enabledthemes[6];
         }
-        if(PlayerPrefs.GetInt("total") <= 50000)
+        if(PlayerPrefs.GetInt("total") < 50000)
         {
             themeButtons[7].GetComponent<Image>().sprite = disabledthemes[7];
         }
@@ -127,7 +127,7 @@ public partial class theme_manager : MonoBehaviour {
             unlockLevel += 1;
             themeButtons[7].GetComponent<Image>().sprite = enabledthemes[7];
         }
-        if(PlayerPrefs.GetInt("higheststreak") <= 50)
+        if(PlayerPrefs.GetInt("higheststreak") < 50)
         {
             themeButtons[8].GetComponent<Image>().sprite = disabledthemes[8];
         }

@@ -115,7 +115,7 @@ public partial class LobbyUtils : MonoBehaviour
 		foreach (var player in players)
 		{
 			if(player == null)
-			return;
+			continue;
 			
 			try{
 					if(!player.readyButton.transform.GetChild(0).transform.gameObject.activeInHierarchy)
@@ -138,7 +138,7 @@ public partial class LobbyUtils : MonoBehaviour
 		foreach (var player in players)
 		{
 			if(player == null)
-			return;
+			continue;
 			
 			bool p = player.GetComponent<LobbyPlayer>().readyFlag;
 			player.playerColor = player.colorButton.GetComponent<Image>().color;

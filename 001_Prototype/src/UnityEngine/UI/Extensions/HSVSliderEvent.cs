@@ -6,6 +6,7 @@ namespace UnityEngine.UI.Extensions
     /// <summary>
     /// Subclassed because a generic UnityEvent cannot be serialized or shown in the Inspector.
     /// </summary>
+    [System.Serializable]
     public class HSVSliderEvent : UnityEvent<Color>
     {
     }
