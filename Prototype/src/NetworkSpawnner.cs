@@ -147,7 +147,7 @@ public partial class NetworkSpawnner : NetworkBehaviour
         // check. Index 5 enters this branch but comes back unchanged.
         if (index >= 5)
         {
-            if(index >= 6 || index == 9)
+            if(index >= 6)
                 newPos = new Vector3(0f, spawnPos.y + 0.3f + UnityEngine.Random.Range(-0.1f, 0.1f), spawnPos.z);
             if (index == 7)
                 newPos = new Vector3(0f, spawnPos.y + 0.0f + UnityEngine.Random.Range(-0.3f, -0.1f), spawnPos.z);

@@ -31,7 +31,7 @@ public partial class TriggerNextSprout : MonoBehaviour
         // units.
         dist = gameObject.transform.position.y - Player.transform.position.y;
 
-        if (dist <= 3.5f && !trigger)
+        if (dist <= 3.5f)
         {
             GetComponent<Animation>().Stop();
             // Queued so the loop follows the grow animation without a gap.

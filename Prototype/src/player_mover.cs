@@ -749,7 +749,7 @@ public partial class player_mover : MonoBehaviour
 				total_txt.text = "TOTAL  " + ((PlayerPrefs.GetInt("total")) / 1000).ToString() + "K";
 			}
 
-			if (PlayerPrefs.GetString("current mode") == "classic" && PlayerPrefs.GetString("current mode") != "dash500")
+			if (PlayerPrefs.GetString("current mode") == "classic")
 			{
 				if (score > PlayerPrefs.GetInt("highscore"))
 				{
@@ -1437,7 +1437,7 @@ public partial class player_mover : MonoBehaviour
 			// Streak tiers fire in strict order because each one requires the streak_check value
 			// set by the previous one; resetting streak_check to 0 on touch-up or respawn restarts
 			// the ladder from the short streak.
-			if (streak_time > 1.0f && streak_check == 0 && streak_check == 0)
+			if (streak_time > 1.0f && streak_check == 0)
 			{
 				WindGenerator_cartoon.WindManager.UpdateOpacity(0);
 				localstreakcount++;
@@ -1465,7 +1465,7 @@ public partial class player_mover : MonoBehaviour
 
 			// Reached only after the short streak set streak_check to 1 and streak_time passes 2
 			// seconds of continuous hold.
-			if (streak_time > 2f && streak_check == 1 && streak_check == 1)
+			if (streak_time > 2f && streak_check == 1)
 			{
 				streak_check = 2;
 				PlayerPrefs.SetInt("streakcount", PlayerPrefs.GetInt("streakcount") + 1);
