@@ -48,7 +48,7 @@ public class MulLeaderBoardManager : NetworkBehaviour {
 
 			// Ascending time, so the fastest entry gets rank 1. The columns are cleared and
 			// rebuilt on every pass of the outer loop.
-			var playerPow = 
+			var sortedPlayers = 
 				from entry in playerDetails orderby entry.Value ascending
 				select entry;
 
@@ -56,14 +56,14 @@ public class MulLeaderBoardManager : NetworkBehaviour {
 
 			currentLeaderBoardContent = string.Empty;
 			// With no finished players this is the default pair, so the best time is 0.
-			currentBestTime = playerPow.FirstOrDefault().Value;
+			currentBestTime = sortedPlayers.FirstOrDefault().Value;
 			Legend._instance.statsNumberColumn.text = string.Empty;
 			Legend._instance.statsNameColumn.text = string.Empty;
 			Legend._instance.statsTimeColoumn.text = string.Empty;
 
 			string tempName = string.Empty;
 
-			foreach (var player_k in playerPow)
+			foreach (var player_k in sortedPlayers)
 			{
 				tempName = player_k.Key;
 				Legend._instance.statsNumberColumn.text += (rank) + "\n";

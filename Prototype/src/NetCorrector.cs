@@ -96,12 +96,12 @@ public partial class NetCorrector : NetworkBehaviour {
             rotation = reader.ReadQuaternion();
             return;
         }
-        int num = (int)reader.ReadPackedUInt32();
-        if ((num & 1) != 0)
+        uint dirtyBits = reader.ReadPackedUInt32();
+        if ((dirtyBits & 1) != 0)
         {
             scale = reader.ReadVector3();
         }
-        if ((num & 2) != 0)
+        if ((dirtyBits & 2) != 0)
         {
             rotation = reader.ReadQuaternion();
         }

@@ -346,8 +346,8 @@ public partial class NetworkSpawnner : NetworkBehaviour
             Unity.GeneratedNetworkCode._ReadStructSyncListPOW_NetworkSpawnner(reader, olist);
             return;
         }
-        int num = (int)reader.ReadPackedUInt32();
-        if ((num & 1) != 0)
+        uint dirtyBits = reader.ReadPackedUInt32();
+        if ((dirtyBits & 1) != 0)
         {
             Unity.GeneratedNetworkCode._ReadStructSyncListPOW_NetworkSpawnner(reader, olist);
             // Only the host's racer lays out obstacles: on a client, its list is the track.

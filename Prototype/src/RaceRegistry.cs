@@ -128,29 +128,29 @@ public class RaceRegistry : MonoBehaviour
 	}
 
 	public void setLocalRank(int rank){
-		string rp=string.Empty;
+		string postFix=string.Empty;
 		localRank = rank;
 		switch(rank){
 		case 1:
-			rp="st";
+			postFix="st";
 			break;
 		case 2:
-			rp="nd";
+			postFix="nd";
 			break;
 		case 3:
-			rp="rd";
+			postFix="rd";
 			break;
 		case 4:
 		case 5:
 		case 6:
 		case 7:
 		case 8:
-			rp=string.Empty;
+			postFix=string.Empty;
 			break;
 		}
 		// A rank without a suffix shows "YOU LOSE", and rank 2 shows "YOU FINISHED 2nd".
 		Legend._instance.playerFinalRankText.GetComponent<TextMeshProUGUI> ().text = string.Format ("YOU {0}",
-			rp == string.Empty ? "LOSE" : string.Format ("FINISHED {0}{1}", rank, rp));
+			postFix == string.Empty ? "LOSE" : string.Format ("FINISHED {0}{1}", rank, postFix));
 		if(!isTicketChangePlayed){
 			// Second place can win tickets too, in a race of more than five players.
 			if (rank <= 2) {

@@ -49,10 +49,10 @@ public partial class RandomRingColor : MonoBehaviour
         // Swaps each slot with a random slot at or before it, giving every order of the deck.
         for (int i = 0; i < deck.Length; i++)
         {
-            int i2 = UnityEngine.Random.Range(0, i + 1);
+            int swapIndex = UnityEngine.Random.Range(0, i + 1);
             int temp = 0;
-            temp = deck[i2];
-            deck[i2] = deck[i];
+            temp = deck[swapIndex];
+            deck[swapIndex] = deck[i];
             deck[i] = temp;
         }
     }

@@ -49,11 +49,11 @@ public class ReferralManager : MonoBehaviour {
 
 
 	public void commitCode(){
-		var formUrlEncodedContent = new Dictionary<string,string>();
-		formUrlEncodedContent.Add("RCODE",PlayerPrefs.GetString("ReferralCode"));
-		formUrlEncodedContent.Add("PLAYER_ID",currentGameData.currentPlayer.pid);
-		formUrlEncodedContent.Add("PASS","YOUR_SERVER_PASS");
-		var content = new FormUrlEncodedContent(formUrlEncodedContent);
+		var postData = new Dictionary<string,string>();
+		postData.Add("RCODE",PlayerPrefs.GetString("ReferralCode"));
+		postData.Add("PLAYER_ID",currentGameData.currentPlayer.pid);
+		postData.Add("PASS","YOUR_SERVER_PASS");
+		var content = new FormUrlEncodedContent(postData);
 		var http = new HttpClient ();
 		http.Post (new Uri(ServerURLS.SAVE_REFERRAL_CODE_URL), content, r => {
 			if (r.IsSuccessStatusCode ) {
@@ -116,11 +116,11 @@ public class ReferralManager : MonoBehaviour {
 			StartCoroutine(disableLoadingScreen(3f));
 			return;
 		}
-		var formUrlEncodedContent = new Dictionary<string,string>();
-		formUrlEncodedContent.Add("RCODE",extractedKeyCode);
-		formUrlEncodedContent.Add("PLAYER_ID",currentGameData.currentPlayer.pid);
-		formUrlEncodedContent.Add("PASS","YOUR_SERVER_PASS");
-		var content = new FormUrlEncodedContent(formUrlEncodedContent);
+		var postData = new Dictionary<string,string>();
+		postData.Add("RCODE",extractedKeyCode);
+		postData.Add("PLAYER_ID",currentGameData.currentPlayer.pid);
+		postData.Add("PASS","YOUR_SERVER_PASS");
+		var content = new FormUrlEncodedContent(postData);
 		var http = new HttpClient ();
 		http.Post (new Uri(ServerURLS.PROCESS_REFERRAL_CODE_URL), content, r => {
 			if (r.IsSuccessStatusCode ) {
@@ -169,11 +169,11 @@ public class ReferralManager : MonoBehaviour {
 //this method is returns after it has registered player on server
 	public void tryRegisterPlayerAndStart (string refMsg) {
 		LoadingScreen._instance.showLoadingScreenWithMessage("Setting up player profile...");
-		var formUrlEncodedContent = new Dictionary<string,string>();
-		formUrlEncodedContent.Add("PASS","YOUR_SERVER_PASS");
-		formUrlEncodedContent.Add("PLAYER_ID",currentGameData.currentPlayer.pid);
-		formUrlEncodedContent.Add("NAME",NPBinding.GameServices.LocalUser.Name);
-		var content = new FormUrlEncodedContent(formUrlEncodedContent);
+		var postData = new Dictionary<string,string>();
+		postData.Add("PASS","YOUR_SERVER_PASS");
+		postData.Add("PLAYER_ID",currentGameData.currentPlayer.pid);
+		postData.Add("NAME",NPBinding.GameServices.LocalUser.Name);
+		var content = new FormUrlEncodedContent(postData);
 		var http = new HttpClient ();
 		http.Post (new Uri(ServerURLS.INIT_PLAYER), content, r => {
 			
@@ -228,11 +228,11 @@ public class ReferralManager : MonoBehaviour {
 			return;
 		}
 		
-		var formUrlEncodedContent = new Dictionary<string,string>();
-		formUrlEncodedContent.Add("RCODE",extractedKeyCode);
-		formUrlEncodedContent.Add("PLAYER_ID",currentGameData.currentPlayer.pid);
-		formUrlEncodedContent.Add("PASS","YOUR_SERVER_PASS");
-		var content = new FormUrlEncodedContent(formUrlEncodedContent);
+		var postData = new Dictionary<string,string>();
+		postData.Add("RCODE",extractedKeyCode);
+		postData.Add("PLAYER_ID",currentGameData.currentPlayer.pid);
+		postData.Add("PASS","YOUR_SERVER_PASS");
+		var content = new FormUrlEncodedContent(postData);
 		var http = new HttpClient ();
 		http.Post (new Uri(ServerURLS.PROCESS_THEME_REFERRAL), content, r => {
 			if (r.IsSuccessStatusCode ) {
@@ -302,10 +302,10 @@ public class ReferralManager : MonoBehaviour {
 	}
 	
 	public void setSelfAsReferred(){
-		var formUrlEncodedContent = new Dictionary<string,string>();
-		formUrlEncodedContent.Add("PLAYER_ID",currentGameData.currentPlayer.pid);
-		formUrlEncodedContent.Add("PASS","YOUR_SERVER_PASS");
-		var content = new FormUrlEncodedContent(formUrlEncodedContent);
+		var postData = new Dictionary<string,string>();
+		postData.Add("PLAYER_ID",currentGameData.currentPlayer.pid);
+		postData.Add("PASS","YOUR_SERVER_PASS");
+		var content = new FormUrlEncodedContent(postData);
 		var http = new HttpClient ();
 		http.Post (new Uri(ServerURLS.MARK_REFERRAL), content, r => {
 			if (r.IsSuccessStatusCode ) {

@@ -200,12 +200,12 @@ public partial class SLAI : MonoBehaviour
         // Must stay after the comparison, or the difference would always be zero.
         oldPosition = player.position;
 
-        bool t = false;
+        bool anyCasterHit = false;
         for (int i = 0; i < castIndicators.Count; i++) {
-            t = t || castIndicators[i];
+            anyCasterHit = anyCasterHit || castIndicators[i];
         }
         // True if any caster hit this frame.
-        isAboutToHit = t;
+        isAboutToHit = anyCasterHit;
 
 
     }

@@ -123,9 +123,9 @@ public partial class TicketStoreManager : MonoBehaviour
 		yield return new WaitForSeconds (1f);
 		HtClient.Post (new Uri (ServerURLS.GET_ADTS), SLUtils.mulBaseRequestForm, r => {
 			if (r.IsSuccessStatusCode) {
-				int remainingTime = int.Parse(r.Data);//remaining time from server till next ad unlock
-				Debug.Log("Time diff from server "+remainingTime);
-				if(remainingTime >= AD_WAIT_TIME)
+				int secondsSinceLastAd = int.Parse(r.Data);//seconds since the last ad, from the server
+				Debug.Log("Time diff from server "+secondsSinceLastAd);
+				if(secondsSinceLastAd >= AD_WAIT_TIME)
 				{
 					timerText.gameObject.SetActive(false);
 					//show watch ad button directly
@@ -135,7 +135,7 @@ public partial class TicketStoreManager : MonoBehaviour
 				{
 					timerText.gameObject.SetActive(true);
 					watchAdButton.interactable = false; //disbale watchad button
-					dummyTimer = AD_WAIT_TIME - remainingTime;
+					dummyTimer = AD_WAIT_TIME - secondsSinceLastAd;
 					watchAdBox.SetActive(false);
 					//disable watch panel
 					timerText.transform.parent.gameObject.GetComponent<CanvasGroup>().alpha = 0.6f;
@@ -155,8 +155,8 @@ public partial class TicketStoreManager : MonoBehaviour
 		yield return new WaitForSeconds (1f);
 		HtClient.Post (new Uri (ServerURLS.GET_ADTS), SLUtils.mulBaseRequestForm, r => {
 			if (r.IsSuccessStatusCode) {
-				int remainingTime = int.Parse(r.Data);//remaining time from server till next ad unlock
-				if(remainingTime >= AD_WAIT_TIME)
+				int secondsSinceLastAd = int.Parse(r.Data);//seconds since the last ad, from the server
+				if(secondsSinceLastAd >= AD_WAIT_TIME)
 				{
 					timerText.gameObject.SetActive(false);
 					//show ad on server
@@ -169,7 +169,7 @@ public partial class TicketStoreManager : MonoBehaviour
 					{
 						timerText.gameObject.SetActive(true);
 						watchAdButton.interactable = false; //disbale watchad button
-						dummyTimer = AD_WAIT_TIME - remainingTime;
+						dummyTimer = AD_WAIT_TIME - secondsSinceLastAd;
 						watchAdBox.SetActive(false);
 						//disable watch panel
 						timerText.transform.parent.gameObject.GetComponent<CanvasGroup>().alpha = 0.6f;

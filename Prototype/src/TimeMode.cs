@@ -194,14 +194,14 @@ public partial class TimeMode : MonoBehaviour
     {
         // 0 slides the ad panel down, any other value slides it up; only the up path reactivates
         // the panel first.
-        String x = val == 0 ? "watch ad down" : "watch ad up";
+        String animationName = val == 0 ? "watch ad down" : "watch ad up";
         if (val == 1)
         {
             
             adHUD.SetActive(true);
         }
 
-        adHUD.GetComponent<Animation>().Play(x);
+        adHUD.GetComponent<Animation>().Play(animationName);
     }
 
     public void callGameOver()

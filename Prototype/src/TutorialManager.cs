@@ -239,33 +239,33 @@ public partial class TutorialManager : MonoBehaviour
 
     public bool DetectTouchUp()
     {
-        bool test = false;
+        bool touchedUp = false;
         // Step two passes once the tutorial player's speed is zero or less; it also starts the
         // ring drain and stops progress measuring.
         if (TutorialPlayerManager.TutPlayerManager.speed <= 0)
         {
-            test = true;
+            touchedUp = true;
             StartCoroutine(LerpFillImage(false, true));
             progressSteps.text = "2";
             MeasureProgress = false;
         }
         else
         {
-            test = false;
+            touchedUp = false;
         }
 
-        return test;
+        return touchedUp;
     }
 
     public bool ProgressbarFilled()
     {
-        bool test = false;
+        bool filled = false;
         if (circleSlider.fillAmount >= 1)
         {
-            test = true;
+            filled = true;
         }
 
-        return test;
+        return filled;
     }
 
     void Update()

@@ -1627,7 +1627,7 @@ public partial class player_mover : MonoBehaviour
 		}
 	}
 
-	private static string StaticSubstitute = "ABCD";
+	private static string shownScoreText = "ABCD";
 
 
 	private void set_score()
@@ -1667,17 +1667,17 @@ public partial class player_mover : MonoBehaviour
 						// Dash500 shows the distance left, e.g. dash length 500 at score 123 shows
 						// 377.
 						var value = string.Format("{0}", (GameModeManager._instance.dashLength - Mathf.RoundToInt(score)));
-						StaticSubstitute = value;
-						score_txt.text = StaticSubstitute;
+						shownScoreText = value;
+						score_txt.text = shownScoreText;
 						Gmscore_txt.text = DashModeManager._instance.time.ToString("F1");
 					}
 				}
 				else
 				{
 					var value = string.Format("{0}", (Mathf.RoundToInt(score)));
-					StaticSubstitute = value;
-					score_txt.text = StaticSubstitute;
-					Gmscore_txt.text = StaticSubstitute;
+					shownScoreText = value;
+					score_txt.text = shownScoreText;
+					Gmscore_txt.text = shownScoreText;
 					OldScore = score;
 				}
 			}

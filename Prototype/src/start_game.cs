@@ -16,7 +16,7 @@ public partial class start_game : MonoBehaviour {
     public AudioClip gamemusic;
     public AudioSource mainAudioSource;
     public bool primetap;
-    private int pc;
+    private int tapCount;
     private string tomode;
     public bool moveInMenuScene;
 
@@ -54,11 +54,11 @@ public partial class start_game : MonoBehaviour {
    
     public void Imitate()
     {
-        // Both primetap and pc block a second tap. A tap also does nothing while the menu HUD is
+        // Both primetap and tapCount block a second tap. A tap also does nothing while the menu HUD is
         // not interactable.
-        if (!primetap && pc == 0 && theme_manager.ThemeManager.menuHUD.GetComponent<CanvasGroup>().interactable)
+        if (!primetap && tapCount == 0 && theme_manager.ThemeManager.menuHUD.GetComponent<CanvasGroup>().interactable)
         {
-            if (pc == 0)
+            if (tapCount == 0)
             {
                 BackBinder._instance.setState(BackBinder.UIState.UNPAUSE);
                 tapButton.SetActive(false);
@@ -96,7 +96,7 @@ public partial class start_game : MonoBehaviour {
                 showInstructions();
                 GameModeManager._instance.setGameMode();
             }
-            pc++;
+            tapCount++;
             primetap = true;
         }
 

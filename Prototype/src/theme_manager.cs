@@ -314,14 +314,14 @@ public partial class theme_manager : MonoBehaviour {
         );
     }
 
-    public void PaintTheme(string themeName,Sprite playerSprite, Color zeroColor, Color oneColor)
+    public void PaintTheme(string themeName,Sprite playerSprite, Color wallColor, Color trailColor)
     {
         player_mover.PlayerMover.selfSprite.GetComponent<SpriteRenderer>().sprite = playerSprite;
 
         // Start and end colours are the same, so the trail has one flat colour.
-        player_mover.PlayerMover.selfTrail.GetComponent<TrailRenderer>().startColor = oneColor;
+        player_mover.PlayerMover.selfTrail.GetComponent<TrailRenderer>().startColor = trailColor;
 
-        player_mover.PlayerMover.selfTrail.GetComponent<TrailRenderer>().endColor= oneColor;
+        player_mover.PlayerMover.selfTrail.GetComponent<TrailRenderer>().endColor= trailColor;
 
         colmanager.setcolor();
 

@@ -140,13 +140,13 @@ public partial class LobbyUtils : MonoBehaviour
 			if(player == null)
 			continue;
 			
-			bool p = player.GetComponent<LobbyPlayer>().readyFlag;
+			bool isReady = player.GetComponent<LobbyPlayer>().readyFlag;
 			player.playerColor = player.colorButton.GetComponent<Image>().color;
 			
 			try{
 					player.playerSpriteImage.sprite =  player.returnThemeDataByColor(player.playerColor).playerSprite;
 
-					if(p == true && !player.readyButton.transform.GetChild(0).transform.gameObject.activeInHierarchy)
+					if(isReady == true && !player.readyButton.transform.GetChild(0).transform.gameObject.activeInHierarchy)
 					{
 						player.readyButton.transform.GetChild(0).transform.gameObject.SetActive(true);
 						player.readyButton.transform.GetChild(0).gameObject.GetComponent<Animation>().Play("fade in");
