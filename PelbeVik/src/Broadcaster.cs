@@ -64,8 +64,7 @@ namespace PelbeVik
             onStopBroadCastEvent?.Invoke();
             // Clearing the flag ends the send loop after its current wait.
             shallSend = false;
-            byte[] data = Encoding.ASCII.GetBytes("STOP");
-            sock.SendTo(data, iep);
+            sock.SendTo(Encoding.ASCII.GetBytes("STOP"), iep);
             // The socket is released; a later start opens a new one.
             sock.Close();
             sock = null;

@@ -29,7 +29,6 @@
 	
 		public GameObject selectObStacleFromPool(int type)
 		{
-			GameObject f = null;
 			switch (type)
 			{
 				case 1:
@@ -47,6 +46,6 @@
 				case 7:
 				return SpawnManager._instance.pickupTriArc();
 			}
-			return f;
+			return null;
 		}
 	}

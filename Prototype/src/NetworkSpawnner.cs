@@ -192,12 +192,11 @@ public partial class NetworkSpawnner : NetworkBehaviour
         {
             go = SpawnManager._instance.pickupCylinder();
             currentObsType = 2;
-            GameObject o = go;
             if (UnityEngine.Random.Range(0, 2) == 0)
-                o.transform.Rotate(new Vector3(0, 0, 180));
+                go.transform.Rotate(new Vector3(0, 0, 180));
             else
-                o.transform.Rotate(new Vector3(0, 0, 0));
-            return o;
+                go.transform.Rotate(new Vector3(0, 0, 0));
+            return go;
         }
         else
         {

@@ -67,7 +67,7 @@ public class PlayerPrefSaver : MonoBehaviour
                 case 2:
                     temp.pName = k.pName;
                     temp.type = k.type;
-                    temp.value =PlayerPrefs.GetString(k.pName).ToString();
+                    temp.value =PlayerPrefs.GetString(k.pName);
                     currentList.PPCol.Add(temp);
                     break;
                 

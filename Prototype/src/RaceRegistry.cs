@@ -100,7 +100,6 @@ public class RaceRegistry : MonoBehaviour
 		Legend._instance.statsNumberColumn.text = string.Empty;
 		Legend._instance.statsNameColumn.text = string.Empty;
 		Legend._instance.statsTimeColoumn.text = string.Empty;
-		int localrank = 0;;
 		// OrderBy is stable, so equal times keep their order in finishedPlayers.
 		List<RacePlayerProfile> sortedPlayers = finishedPlayers.OrderBy (item => item.raceTime).ToList ();
 		for (int i = 0; i < sortedPlayers.Count; i++) {
@@ -110,8 +109,7 @@ public class RaceRegistry : MonoBehaviour
 			// Time is divided by 1000 and shown with two decimals, so 65432 shows as 65.43.
 			Legend._instance.statsTimeColoumn.text += ((sortedPlayers[i].raceTime/1000f).ToString("F2") + "\n");
 			if(sortedPlayers[i].pid==lpid){
-				localrank=i+1;
-				setLocalRank(localrank);
+				setLocalRank(i+1);
 			}
 		}
 		if (leftPlayers.Count > 0) {

@@ -50,8 +50,7 @@ public partial class RandomRingColor : MonoBehaviour
         for (int i = 0; i < deck.Length; i++)
         {
             int swapIndex = UnityEngine.Random.Range(0, i + 1);
-            int temp = 0;
-            temp = deck[swapIndex];
+            int temp = deck[swapIndex];
             deck[swapIndex] = deck[i];
             deck[i] = temp;
         }

@@ -91,8 +91,6 @@ public partial class TutorialManager : MonoBehaviour
             GetComponent<EdgeCollider2D>().enabled = false;
             GetComponent<Animator>().enabled = false;
             GetComponentInChildren<ParticleSystem>().Play();
-            var main = GetComponentInChildren<ParticleSystem>().main;
-            main.startLifetime = main.startLifetime;
             par.Play();
             TutorialPlayerManager.Controls = false;
             yield return CoroutineUtil.WaitForRealSeconds(.5f);

@@ -686,7 +686,7 @@ public partial class player_mover : MonoBehaviour
 					if (Mathf.RoundToInt(StreakModeManager._instance.time) > PlayerPrefs.GetInt("streak_best"))
 						PlayerPrefs.SetInt("streak_best", Mathf.RoundToInt(StreakModeManager._instance.time));
 
-					GameServicesManager._instance.reportScore(GSC.SINELINE_STREAK_LEADERBOARD, Convert.ToInt64(PlayerPrefs.GetInt("streak_best")));
+					GameServicesManager._instance.reportScore(GSC.SINELINE_STREAK_LEADERBOARD, PlayerPrefs.GetInt("streak_best"));
 
 				}
 
@@ -696,7 +696,7 @@ public partial class player_mover : MonoBehaviour
 						if (Mathf.RoundToInt(score) > PlayerPrefs.GetInt("hardcore_best"))
 							PlayerPrefs.SetInt("hardcore_best", Mathf.RoundToInt(score));
 
-						GameServicesManager._instance.reportScore(GSC.HARDCORE_LEADERBOARD, Convert.ToInt64(PlayerPrefs.GetInt("hardcore_best")));
+						GameServicesManager._instance.reportScore(GSC.HARDCORE_LEADERBOARD, PlayerPrefs.GetInt("hardcore_best"));
 					}
 				}
 				if(PlayerPrefs.GetString("current mode") != "dash500")
@@ -1666,16 +1666,14 @@ public partial class player_mover : MonoBehaviour
 					{
 						// Dash500 shows the distance left, e.g. dash length 500 at score 123 shows
 						// 377.
-						var value = string.Format("{0}", (GameModeManager._instance.dashLength - Mathf.RoundToInt(score)));
-						shownScoreText = value;
+						shownScoreText = string.Format("{0}", (GameModeManager._instance.dashLength - Mathf.RoundToInt(score)));
 						score_txt.text = shownScoreText;
 						Gmscore_txt.text = DashModeManager._instance.time.ToString("F1");
 					}
 				}
 				else
 				{
-					var value = string.Format("{0}", (Mathf.RoundToInt(score)));
-					shownScoreText = value;
+					shownScoreText = string.Format("{0}", (Mathf.RoundToInt(score)));
 					score_txt.text = shownScoreText;
 					Gmscore_txt.text = shownScoreText;
 					OldScore = score;

@@ -84,7 +84,7 @@ namespace UnityEngine
     {
         public bool isPlaying;
         public Color startColor = Color.white;
-        public float gravityModifier, startLifetime = 5f;
+        public float gravityModifier;
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
         public MainModule main => new MainModule(this);
@@ -95,7 +95,6 @@ namespace UnityEngine
             internal MainModule(ParticleSystem ps) { this.ps = ps; }
             public MinMaxGradient startColor { get => ps.startColor; set => ps.startColor = value.color; }
             public MinMaxCurve gravityModifier { get => ps.gravityModifier; set => ps.gravityModifier = value.constant; }
-            public MinMaxCurve startLifetime { get => ps.startLifetime; set => ps.startLifetime = value.constant; }
         }
 
         public struct MinMaxGradient
