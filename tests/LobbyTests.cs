@@ -253,7 +253,6 @@ namespace Tests
         public void ReferralRepliesAndMistakesAreShown()
         {
             using var fixture = new ServerFixture();
-            GameServer.Server server = fixture.Server;
             OnlineLobby();
             PlayerPrefs.SetString("playerId", "carl-pid-0001");
             Game.Run("type referral code ");

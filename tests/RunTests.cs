@@ -154,7 +154,7 @@ namespace Tests
         [Fact]
         public void PauseStopsTimeShowsTheRulesAndATapResumes()
         {
-            player_mover pm = Game.MainMenu(("highscore", 500), ("current mode", "time attack"), ("time mode first time", 1));
+            Game.MainMenu(("highscore", 500), ("current mode", "time attack"), ("time mode first time", 1));
             Game.Run("click Play\nhold 1\nclick Pause");
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal(BackBinder.UIState.PAUSE, BackBinder._instance.state);

@@ -8,12 +8,12 @@ namespace Tests
 {
     public class ServicesTests : IDisposable
     {
-        readonly ServerFixture server = new ServerFixture();
+        readonly ServerFixture fixture = new ServerFixture();
 
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("GAME_PLAYER_ID", null);
-            server.Dispose();
+            fixture.Dispose();
         }
 
         static player_mover MainAs(string playerId, params (string, object)[] prefs)
@@ -25,7 +25,7 @@ namespace Tests
         [Fact]
         public void SignInSavesThePlayerReportsScoresRestoresThemAndSignsOut()
         {
-            player_mover pm = MainAs("gs-player");
+            MainAs("gs-player");
             Assert.Equal("gs-player", PlayerPrefs.GetString("playerId"));
             Game.Run("click Settings");
             Assert.Equal("Signed in as Player", Game.Text("game services"));
@@ -79,7 +79,7 @@ namespace Tests
             Assert.Equal("lobby", Game.Scene);
             Assert.Equal(1, PlayerPrefs.GetInt("show online panel"));
 
-            server.Server.Ban("new-player");
+            fixture.Server.Ban("new-player");
             MainAs("new-player");
             Game.Run("click Online\nwait 2.5");
             Assert.Equal("main", Game.Scene);
@@ -93,7 +93,7 @@ namespace Tests
             MainAs("new-player");
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:1");
             try { Game.Run("click Online\nwait 2.5"); }
-            finally { Environment.SetEnvironmentVariable("http_proxy", server.Proxy); }
+            finally { Environment.SetEnvironmentVariable("http_proxy", fixture.Proxy); }
             Assert.True(Game.Logged("Server Error.Please try again"));
             Assert.False(Game.Object("loading screen").activeSelf);
         }
@@ -157,7 +157,7 @@ namespace Tests
             MainAs("backup-player", ("highscore", 777), ("tipnumber", 3));
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:1");
             try { Game.Run("click Settings\nclick Restore\nwait 1"); }
-            finally { Environment.SetEnvironmentVariable("http_proxy", server.Proxy); }
+            finally { Environment.SetEnvironmentVariable("http_proxy", fixture.Proxy); }
             Assert.True(Game.Logged("[dialog] Info: Could not fetch backup"));
             Assert.False(Game.Object("loading screen").activeSelf);
             Game.Run("answer Cancel\nclick Restore\nwait 1");
@@ -165,8 +165,8 @@ namespace Tests
             Game.Run("answer Cancel\nclick Backup\nwait 1");
             Assert.True(Game.Logged("BackUp success"));
 
-            string blob = server.Post("/sineline/get_player_data.php", ("PLAYER_ID", "backup-player"), ("PASS", "YOUR_BACKUP_PASSWORD"));
-            server.Post("/sineline/backupPlayerData.php", ("PLAYER_ID", "backup-player"), ("PASS", "YOUR_BACKUP_PASSWORD"),
+            string blob = fixture.Post("/sineline/get_player_data.php", ("PLAYER_ID", "backup-player"), ("PASS", "YOUR_BACKUP_PASSWORD"));
+            fixture.Post("/sineline/backupPlayerData.php", ("PLAYER_ID", "backup-player"), ("PASS", "YOUR_BACKUP_PASSWORD"),
                 ("GAMEDATA", blob.Replace("\"PPCol\":[", "\"PPCol\":[{\"pName\":\"tipnumber\",\"value\":\"9\",\"type\":0},")));
 
             // A fresh install of the same player: the first sign-in finds the backup and offers it.
@@ -182,14 +182,14 @@ namespace Tests
         [Fact]
         public void RewardCenterOffersThemesInOrderThenTicketsAndSendsAPlayerWithoutRewardsToReferral()
         {
-            server.Post("/slmp/init_player.php", ("PASS", "YOUR_SERVER_PASSWORD"), ("PLAYER_ID", "referrer"), ("NAME", "R"));
+            fixture.Post("/slmp/init_player.php", ("PASS", "YOUR_SERVER_PASSWORD"), ("PLAYER_ID", "referrer"), ("NAME", "R"));
             MainAs("referrer");
             Game.Run("click Rewards\nwait 1");
             Assert.True(Game.Object("refer a friend").activeSelf);
 
-            server.Post("/slmp/save_referral_code.php", ("PASS", "YOUR_SERVER_PASS"), ("RCODE", "ref1"), ("PLAYER_ID", "referrer"));
+            fixture.Post("/slmp/save_referral_code.php", ("PASS", "YOUR_SERVER_PASS"), ("RCODE", "ref1"), ("PLAYER_ID", "referrer"));
             foreach (string friend in new[] { "f1", "f2", "f3" })
-                Assert.Equal("SUCCESS", server.Post("/slmp/process_referral_code.php", ("PASS", "YOUR_SERVER_PASS"), ("RCODE", "ref1"), ("PLAYER_ID", friend)));
+                Assert.Equal("SUCCESS", fixture.Post("/slmp/process_referral_code.php", ("PASS", "YOUR_SERVER_PASS"), ("RCODE", "ref1"), ("PLAYER_ID", friend)));
             MainAs("referrer");
             Game.Run("wait 1");
             Assert.Equal("!", Game.Text("rewards badge"));
@@ -205,29 +205,29 @@ namespace Tests
             Assert.Equal("falcon", RewardCenterManager._instance.currentThemekeyToUnlock);
             Game.Run("click Claim tickets\nwait 1");
             Assert.Equal("You earned 10 tickets", Game.Text("reward news"));
-            Assert.Equal(10, server.Server.Tickets("referrer"));
+            Assert.Equal(10, fixture.Server.Tickets("referrer"));
             Assert.Equal("YAY! You've got 0 REWARDS", Game.Text("rewards heading"));
         }
 
         [Fact]
         public void AFriendsThemeCodeRegistersANewPlayerAndRewardsTheFriend()
         {
-            server.Post("/slmp/init_player.php", ("PASS", "YOUR_SERVER_PASSWORD"), ("PLAYER_ID", "theme-friend"), ("NAME", "F"));
-            server.Post("/slmp/save_referral_code.php", ("PASS", "YOUR_SERVER_PASS"), ("RCODE", "themecode"), ("PLAYER_ID", "theme-friend"));
+            fixture.Post("/slmp/init_player.php", ("PASS", "YOUR_SERVER_PASSWORD"), ("PLAYER_ID", "theme-friend"), ("NAME", "F"));
+            fixture.Post("/slmp/save_referral_code.php", ("PASS", "YOUR_SERVER_PASS"), ("RCODE", "themecode"), ("PLAYER_ID", "theme-friend"));
             MainAs("theme-newcomer");
             Game.Run("click Refer a friend\ntype friend code nosuchcode\nwait 0.2");
             Assert.Equal("INVALID CODE!.Please make sure that you have entered the correct code", Game.Text("loading message"));
             Game.Run("wait 3\ntype friend code themecode\nwait 0.2");
             Assert.StartsWith("Code applied successfully.", Game.Text("loading message"));
-            Assert.Equal(5, server.Server.Tickets("theme-newcomer"));
-            Assert.Equal("1", server.Post("/slmp/get_refers.php", ("PASS", "REFERRAL_PASS_PLACEHOLDER"), ("PLAYER_ID", "theme-friend")));
+            Assert.Equal(5, fixture.Server.Tickets("theme-newcomer"));
+            Assert.Equal("1", fixture.Post("/slmp/get_refers.php", ("PASS", "REFERRAL_PASS_PLACEHOLDER"), ("PLAYER_ID", "theme-friend")));
             Game.Run("wait 3\ntype friend code themecode\nwait 0.2");
             Assert.Equal("Sorry,You are an existing player", Game.Text("loading message"));
 
             MainAs("theme-veteran", ("total", 600));
             Game.Run("click Refer a friend\ntype friend code themecode\nwait 0.2");
             Assert.Equal("Sorry,You are an existing player", Game.Text("loading message"));
-            Assert.Equal(0, server.Server.Tickets("theme-veteran"));
+            Assert.Equal(0, fixture.Server.Tickets("theme-veteran"));
         }
     }
 }

@@ -16,7 +16,7 @@ namespace GameHost
         public static void Setup()
         {
             GameObject game = Build.Go("game");
-            var eventSystem = game.AddComponent<EventSystem>();
+            game.AddComponent<EventSystem>();
 
             // ---- the player rig: sub carries the player, the camera and the walls up the track ----
             GameObject sub = Build.Go("sub");
@@ -470,7 +470,7 @@ namespace GameHost
             Build.Button("Restore", settings, () => PlayerPrefSaver._instance.initApplyBackup(false));
             var rings = settings.AddComponent<RandomRingColor>();
             rings.SettingsRings = new GameObject[7];
-            for (int i = 0; i < 7; i++) rings.SettingsRings[i] = Build.Add<Image>("ring " + (i + 1), settings).gameObject;
+            for (int i = 0; i < rings.SettingsRings.Length; i++) rings.SettingsRings[i] = Build.Add<Image>("ring " + (i + 1), settings).gameObject;
             Build.Button("Settings", menuHUD, () => settings.SetActive(true));
             Build.Button("Close settings", settings, () => settings.SetActive(false));
         }

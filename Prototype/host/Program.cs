@@ -70,10 +70,10 @@ namespace GameHost
             switch (parts[0])
             {
                 case "": break;
-                case "wait": EngineHost.Run(Seconds(arg)); break;
+                case "wait": EngineHost.Run(ParseFloat(arg)); break;
                 case "hold":
                     Input.SetTouch(true);
-                    EngineHost.Run(Seconds(arg));
+                    EngineHost.Run(ParseFloat(arg));
                     Input.SetTouch(false);
                     break;
                 case "click": Click(arg); break;
@@ -88,7 +88,7 @@ namespace GameHost
             }
         }
 
-        static float Seconds(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+        static float ParseFloat(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
         /// <summary>Active objects that no fully transparent CanvasGroup above them hides.</summary>
         static IEnumerable<GameObject> Active() => EngineHost.Objects().Where(g => g.activeInHierarchy && !Groups(g).Any(c => c.alpha == 0));
@@ -127,7 +127,7 @@ namespace GameHost
         {
             (Slider s, string value) = Named<Slider>(arg);
             if (s == null) Debug.Log("no active slider " + arg);
-            else s.value = Seconds(value);
+            else s.value = ParseFloat(value);
         }
 
         /// <summary>The scene name, each active non-empty text and each active button.</summary>

@@ -148,8 +148,8 @@ public partial class TimeMode : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds 15 × 0.033333 ≈ 0.5 to the ring over about 0.3 s, matching setTimer(15) against the
-    /// default 60 s limit only visually.
+    /// Adds 15 × 0.033333 ≈ 0.5 to the ring over about 0.3 s, for show only: once the timer runs
+    /// again, Update sets the ring to timer / TIME_LIMIT.
     /// </summary>
     IEnumerator fillBar()
     {

@@ -72,9 +72,9 @@ namespace UnityEngine
             }
             foreach (Transform child in src.transform.children)
             {
-                GameObject cc = CloneTree(child.gameObject, map, pairs);
-                cc.transform.parentT = dst.transform;
-                dst.transform.children.Add(cc.transform);
+                GameObject childCopy = CloneTree(child.gameObject, map, pairs);
+                childCopy.transform.parentT = dst.transform;
+                dst.transform.children.Add(childCopy.transform);
             }
             return dst;
         }
@@ -84,9 +84,9 @@ namespace UnityEngine
             for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool ours = t.Assembly == engine;
-                    if (!ours && !Serialized(f)) continue;
-                    f.SetValue(dst, Remap(f.GetValue(src), map, ours));
+                    bool engineType = t.Assembly == engine;
+                    if (!engineType && !Serialized(f)) continue;
+                    f.SetValue(dst, Remap(f.GetValue(src), map, engineType));
                 }
         }
 

@@ -115,8 +115,7 @@ namespace UnityEngine
         /// <summary>A template object outside every scene (a prefab): it never runs and Find never sees it.</summary>
         public static GameObject Prefab(string name)
         {
-            var g = new GameObject(name) { isAsset = true };
-            return g;
+            return new GameObject(name) { isAsset = true };
         }
 
         /// <summary>The objects of the loaded scenes, in the order they were made.</summary>

@@ -97,19 +97,19 @@ namespace UnityEngine
             var png = new MemoryStream();
             png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
             byte[] ihdr = new byte[13];
-            BE(ihdr, 0, (uint)width); BE(ihdr, 4, (uint)height); ihdr[8] = 8; ihdr[9] = 2;
+            WriteBigEndian(ihdr, 0, (uint)width); WriteBigEndian(ihdr, 4, (uint)height); ihdr[8] = 8; ihdr[9] = 2;
             Chunk(png, "IHDR", ihdr);
             Chunk(png, "IDAT", z.ToArray());
             Chunk(png, "IEND", new byte[0]);
             return png.ToArray();
         }
 
-        static void BE(byte[] b, int at, uint v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
+        static void WriteBigEndian(byte[] b, int at, uint v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
 
         static void Chunk(Stream s, string type, byte[] data)
         {
             byte[] head = new byte[8];
-            BE(head, 0, (uint)data.Length);
+            WriteBigEndian(head, 0, (uint)data.Length);
             for (int i = 0; i < 4; i++) head[4 + i] = (byte)type[i];
             s.Write(head, 0, 8);
             s.Write(data, 0, data.Length);
@@ -120,7 +120,7 @@ namespace UnityEngine
                 for (int k = 0; k < 8; k++) crc = (crc >> 1) ^ (0xEDB88320 & (uint)-(int)(crc & 1));
             }
             byte[] c = new byte[4];
-            BE(c, 0, ~crc);
+            WriteBigEndian(c, 0, ~crc);
             s.Write(c, 0, 4);
         }
     }
